@@ -1,0 +1,430 @@
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using WPFLocalizeExtension;
+using WPFLocalizeExtension.Engine;
+
+namespace DriverDistributor.Common.Services
+{
+    public class LocalizationService : ILocalizationService
+    {
+        #region Language code
+
+        private readonly Dictionary<string, string> _languageDictForEULA = new Dictionary<string, string>()
+        {
+            { "ar", "EN"  },
+            { "ca", "EN"  },
+            { "zh-Hans", "SCH"  },
+            { "zh-Hant", "TCH"  },
+            { "cs", "EN"  },
+            { "da", "EN"  },
+            { "nl", "DU"  },
+            { "en", "EN"  },
+            { "fi", "EN"  },
+            { "fr", "FR"  },
+            { "de", "DE"  },
+            { "el", "EN"  },
+            { "hu", "EN"  },
+            { "ja", "JA"  },
+            { "it", "IT"  },
+            { "ko", "KR"  },
+            { "no", "EN"  },
+            { "pl", "EN"  },
+            { "pt", "PT-BR"  },
+            { "pt-PT", "EN"  },
+            { "ro", "EN"  },
+            { "ru", "RU"  },
+            { "es", "ES"  },
+            { "sv", "EN"  },
+            { "tr", "EN"  }
+        };
+
+        private Dictionary<string, string> _languageDictForLOT4 = new Dictionary<string, string>()
+        {
+            { "ar", "English"  },
+            { "ca", "English"  },
+            { "zh-Hans", "English"  },
+            { "zh-Hant", "English"  },
+            { "cs", "Czech"  },
+            { "da", "Danish"  },
+            { "nl", "German"  },
+            { "en", "English"  },
+            { "fi", "Finnish"  },
+            { "fr", "French"  },
+            { "de", "Dutch"  },
+            { "el", "Greek"  },
+            { "hu", "Hungarian"  },
+            { "ja", "Japanese"  },
+            { "it", "Italian"  },
+            { "ko", "English"  },
+            { "no", "English"  },
+            { "pl", "Polish"  },
+            { "pt", "Brazilian_Portuguese"  },
+            { "pt-PT", "Portugal_Portuguese"  },
+            { "ro", "English"  },
+            { "ru", "English"  },
+            { "es", "Spanish"  },
+            { "sv", "Swedish"  },
+            { "tr", "English"  }
+        };
+
+        public string GetEULALanguageCode(CultureInfo cultureInfo)
+        {
+            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
+            // Throws KeyNotFoundException when the culture is Chinese but its English name says
+            // neither "Simplified" nor "Traditional", since the key then comes back as an empty
+            // string.
+            return this._languageDictForEULA[pocetLanguageCode];
+        }
+
+        public string GetLOT4LanguageCode(CultureInfo cultureInfo)
+        {
+            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
+            // Same lookup rule as the EULA code: every key GetTwoLanguageCode can return must be
+            // present here, or the indexer throws.
+            return this._languageDictForLOT4[pocetLanguageCode];
+        }
+
+        public int GetLocaleID(CultureInfo cultureInfo)
+        {
+            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
+            // This table uses "nb" where the other tables use "no", so a Norwegian culture
+            // resolved through GetTwoLanguageCode does not match it and falls back to English.
+            var dictLocalID = new Dictionary<string, int>()
+            {
+                { "ar", 1 },
+                { "ca", 3 },
+                { "zh-Hans", 192 },
+                { "zh-Hant", 193 },
+                { "cs", 5 },
+                { "da", 6 },
+                { "nl", 19 },
+                { "en", 9 },
+                { "fi", 11 },
+                { "fr", 12 },
+                { "de", 7 },
+                { "el", 8 },
+                { "hu", 14 },
+                { "ja", 17 },
+                { "it", 16 },
+                { "ko", 18 },
+                { "nb", 20 },
+                { "pl", 21 },
+                { "pt", 1046 },
+                { "pt-PT", 22 },
+                { "ro", 24 },
+                { "ru", 25 },
+                { "es", 10 },
+                { "sv", 29 },
+                { "tr", 31 },
+            };
+            // Unknown codes, including the empty string from an unmatched Chinese culture, fall
+            // through to the English ID rather than throwing.
+            if (dictLocalID.TryGetValue(pocetLanguageCode, out int localeID))
+            {
+                return localeID;
+            }
+            else
+            {
+                return dictLocalID["en"];//English is defalut!
+            }
+        }
+
+        #endregion
+
+        #region Installer language code
+
+        // LSB to MSB
+        // Primary Language
+        private Dictionary<string, string> _kconInstLanguageCodeDict = new Dictionary<string, string>()
+        {
+            { "ar", "0001" },
+            { "ca", "0003" },
+            { "zh-Hans", "00c0" },
+            { "zh-Hant", "00c1" },
+            { "cs", "0005" },
+            { "da", "0006" },
+            { "nl", "0013" },
+            { "en", "0009" },
+            { "fi", "000b" },
+            { "fr", "000c" },
+            { "de", "0007" },
+            { "el", "0008" },
+            { "hu", "000e" },
+            { "ja", "0011" },
+            { "it", "0010" },
+            { "ko", "0012" },
+            { "no", "0014" },
+            { "pl", "0015" },
+            { "pt", "0016" },
+            { "pt-PT", "0816" },
+            { "ro", "0018" },
+            { "ru", "0019" },
+            { "es", "000a" },
+            { "sv", "001d" },
+            { "tr", "001F"},
+            { "lt", "0027"},
+            { "he", "000d"},
+            { "th", "001e"},
+            { "vi", "002a"}
+        };
+
+        /// <summary>
+        /// Matches on the hex value, not the key, and the comparison is case-sensitive, so "001f"
+        /// does not match the stored "001F".
+        /// </summary>
+        public bool CheckKCInstLanguageCode(string languageCode)
+        {
+            return this._kconInstLanguageCodeDict.ContainsValue(languageCode);
+        }
+
+        public string GetTwoLanguageCode(string kcInstLangCode)
+        {
+            // Reverse lookup by value; an unknown code yields the default pair, so the returned
+            // key is null.
+            return this._kconInstLanguageCodeDict.FirstOrDefault(x => x.Value == kcInstLangCode).Key;
+        }
+
+        #endregion
+
+        #region Two letter language code
+
+        /// <summary>
+        /// The fallback to "en" covers only languages that have no key; a "zh" culture naming
+        /// neither script leaves the code empty and the final indexer throws.
+        /// </summary>
+        public string GetKCInstLanguageCode(CultureInfo cultureInfo)
+        {
+            string languageCode = "";
+            if (this._kconInstLanguageCodeDict.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
+            {
+                if (cultureInfo.TwoLetterISOLanguageName == "pt")
+                {
+                    // "PTG" is the Windows three-letter name that separates European Portuguese
+                    // from the Brazilian default, so "pt" alone means Brazilian here.
+                    if (cultureInfo.ThreeLetterWindowsLanguageName == "PTG")
+                    {
+                        languageCode = "pt-PT";
+                    }
+                    else
+                    {
+                        languageCode = "pt";
+                    }
+                }
+                else
+                {
+                    languageCode = cultureInfo.TwoLetterISOLanguageName;
+                }
+            }
+            else if (cultureInfo.TwoLetterISOLanguageName == "zh")
+            {
+                if (cultureInfo.EnglishName.Contains("Simplified"))
+                {
+                    languageCode = "zh-Hans";
+                }
+                else if (cultureInfo.EnglishName.Contains("Traditional"))
+                {
+                    languageCode = "zh-Hant";
+                }
+            }
+            else
+            {
+                languageCode = "en";
+            }
+
+            return this._kconInstLanguageCodeDict[languageCode];
+        }
+
+        /// <summary>
+        /// Throws for any code that is not a key, which includes null and the empty string.
+        /// </summary>
+        public string GetKCInstLanguageCodeFromTwoLetterCode(string twoLetterCode)
+        {
+            return this._kconInstLanguageCodeDict[twoLetterCode];
+        }
+
+        /// <summary>
+        /// Membership is tested against the EULA table, so only its languages are kept; everything
+        /// else except "zh" becomes "en".
+        /// </summary>
+        public string GetTwoLanguageCode(CultureInfo cultureInfo)
+        {
+            string languageCode = "";
+            if (this._languageDictForEULA.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
+            {
+                if (cultureInfo.TwoLetterISOLanguageName == "pt")
+                {
+                    if (cultureInfo.ThreeLetterWindowsLanguageName == "PTG")
+                    {
+                        languageCode = "pt-PT";
+                    }
+                    else
+                    {
+                        languageCode = "pt";
+                    }
+                }
+                else
+                {
+                    languageCode = cultureInfo.TwoLetterISOLanguageName;
+                }
+            }
+            else if (cultureInfo.TwoLetterISOLanguageName == "zh")
+            {
+                if (cultureInfo.EnglishName.Contains("Simplified"))
+                {
+                    languageCode = "zh-Hans";
+                }
+                else if (cultureInfo.EnglishName.Contains("Traditional"))
+                {
+                    languageCode = "zh-Hant";
+                }
+            }
+            else
+            {
+                languageCode = "en";
+            }
+
+            return languageCode;
+        }
+
+        #endregion
+
+        #region LOT 4
+
+        public bool IsLOT4Supported()
+        {
+            // Throws a NullReferenceException if the Geo key or its Nation value is absent, and
+            // int.Parse throws if the value is not numeric.
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Control Panel\International\Geo");
+            var nationCode = (string)key.GetValue("Nation");
+            // Builds a RegionInfo for every specific culture and keeps the first whose GeoId
+            // equals the nation code; region is null when none matches, and the comparisons below
+            // then throw.
+            var region = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
+                .Select(b => new RegionInfo(b.ToString())).FirstOrDefault(b => b.GeoId == int.Parse(nationCode));
+
+            // This is local time, not UTC, but GetUtcOffset only uses it to choose the offset that
+            // applies at that moment.
+            var UTCTime = DateTime.Now;
+            var timeZone = TimeZone.CurrentTimeZone;
+            var MST7MDTArray = new string[] { "Austria", "Belgium", "Bulgaria", "Cyprus", "Czech Republic", "Denmark", "Estonia", "Finland", "France", "Germany", "Greece", "Hungary", "Ireland", "Italy", "Latvia", "Lithuania", "Luxembourg", "Malta", "Netherlands", "Poland", "Romania", "Slovakia", "Slovenia", "Spain", "Sweden", "United Kingdom" };
+            var ChST = new string[] { "Guam", "Northern Mariana Islands" };
+            var AST = new string[] { "Puerto Rico", "Virgin Islands" };
+            var MST7MDT = new string[] { "00:00:00", "01:00:00", "02:00:00" };
+            var AST4ADT3Array = new string[] { "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00", "-09:00:00", "-10:00:00" };
+            var AEST = new string[] { "08:00:00", "09:00:00", "10:00:00" };
+            var NZST = new string[] { "-03:00:00", "-04:00:00", "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00" };
+
+            // Offsets are compared as TimeSpan.ToString() text, for example one hour east gives
+            // "01:00:00" and five hours west gives "-05:00:00", so each entry must use that exact
+            // format.
+            if (MST7MDTArray.Contains(region.DisplayName))
+            {
+                if (MST7MDT.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                {
+                    return true;
+                }
+            }
+
+            if (region.EnglishName == "United States")
+            {
+                if (AST4ADT3Array.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                {
+                    return true;
+                }
+            }
+
+            if (ChST.Contains(region.DisplayName))
+            {
+                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("10:00:00"))
+                {
+                    return true;
+                }
+            }
+
+            if (AST.Contains(region.DisplayName))
+            {
+                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("-04:00:00"))
+                {
+                    return true;
+                }
+            }
+
+            if (region.DisplayName == "Australia")
+            {
+                if (AEST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                {
+                    return true;
+                }
+            }
+
+            if (region.DisplayName == "New Zealand")
+            {
+                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("12:00:00"))
+                {
+                    return true;
+                }
+            }
+
+            // Runs for every region, so any machine whose offset is between -3 and -8 hours
+            // returns true whatever its country.
+            if (NZST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        #endregion
+
+        public void SetLanguage(CultureInfo cultureInfo)
+        {
+            if (cultureInfo.TwoLetterISOLanguageName == "pt")
+            {
+                if (cultureInfo.ThreeLetterWindowsLanguageName == "PTG")
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute("pt-PT");
+                }
+                else
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute("pt");
+                }
+            }
+            else if (cultureInfo.TwoLetterISOLanguageName == "zh")
+            {
+                // When the English name names neither script, no culture is set and the previous
+                // one stays.
+                if (cultureInfo.EnglishName.Contains("Simplified"))
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute("zh-Hans");
+                }
+                else if (cultureInfo.EnglishName.Contains("Traditional"))
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute("zh-Hant");
+                }
+            }
+            else
+            {
+                // Norwegian cultures map to the neutral "no" resource culture, whatever their
+                // two-letter ISO name is.
+                if (cultureInfo.EnglishName.Contains("Norwegian"))
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute("no");
+                }
+                else
+                {
+                    LocalizeDictionary.Instance.SetCultureCommand.Execute(cultureInfo.TwoLetterISOLanguageName);
+                }
+            }
+        }
+
+        public void SetLanguageCurrentCulture()
+        {
+            SetLanguage(CultureInfo.CurrentCulture);
+        }
+    }
+}
