@@ -3,7 +3,6 @@ using System.Windows;
 using DriverDistributor.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using WPFLocalizeExtension.Engine;
 
 namespace DriverDistributor.Common.Models
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DriverDistributor.Common.Attributes;
 using Newtonsoft.Json;
-using DriverDistributor.Common.Models.DeviceOptionGroup;
 
 namespace DriverDistributor.Common.Models
 {
