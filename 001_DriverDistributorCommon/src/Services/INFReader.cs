@@ -1,4 +1,3 @@
-using DriverDistributor.Common.Interfaces;
 using DriverDistributor.Common.Models;
 using KmToolsWrapper;
 using System.Text.RegularExpressions;
@@ -400,9 +399,8 @@ namespace DriverDistributor.Common.Services
             {
                 KmTools.Clean();
             }
-            // On failure null is returned instead of a task, so callers awaiting it get a
-            // NullReferenceException.
-            return null;
+            // On failure an empty list is handed back, so callers see no installed printers.
+            return Task.FromResult(Enumerable.Empty<string>());
         }
 
         public string GetEntryPoint(Driver driver)

@@ -50,11 +50,11 @@ namespace DriverDistributor.Common.Services
             { "zh-Hant", "English"  },
             { "cs", "Czech"  },
             { "da", "Danish"  },
-            { "nl", "German"  },
+            { "nl", "Dutch"  },
             { "en", "English"  },
             { "fi", "Finnish"  },
             { "fr", "French"  },
-            { "de", "Dutch"  },
+            { "de", "German"  },
             { "el", "Greek"  },
             { "hu", "Hungarian"  },
             { "ja", "Japanese"  },
@@ -91,8 +91,6 @@ namespace DriverDistributor.Common.Services
         public int GetLocaleID(CultureInfo cultureInfo)
         {
             var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
-            // This table uses "nb" where the other tables use "no", so a Norwegian culture
-            // resolved through GetTwoLanguageCode does not match it and falls back to English.
             var dictLocalID = new Dictionary<string, int>()
             {
                 { "ar", 1 },
@@ -111,7 +109,7 @@ namespace DriverDistributor.Common.Services
                 { "ja", 17 },
                 { "it", 16 },
                 { "ko", 18 },
-                { "nb", 20 },
+                { "no", 20 },
                 { "pl", 21 },
                 { "pt", 1046 },
                 { "pt-PT", 22 },

@@ -10,16 +10,6 @@ using System.Security.Principal;
 
 namespace DriverDistributor.Common.Services
 {
-    public interface IPortManagerService
-    {
-        bool DoesKcoPortExist();
-        bool IsKcoPort(PortInfo port);
-        Task<int> AddNetworkPort(PortInfo portInfo);
-        IList<PortInfo> GetInstalledPorts();
-        bool IsPortInstalled(PortInfo port);
-        void DeletePort(PortInfo port);
-    }
-
     public class PortManagerService : IPortManagerService
     {
         [DllImport("winspool.drv", SetLastError = true, CharSet = CharSet.Auto)]

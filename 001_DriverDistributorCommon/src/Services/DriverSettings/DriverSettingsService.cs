@@ -17,9 +17,9 @@ namespace DriverDistributor.Common.Services.DriverSettings
     {
         public abstract IEnumerable<BaseSetting> GetSettings();
 
-        public abstract bool SetValue(SettingEnum settingId, object value);
+        public virtual bool SetValue(SettingEnum settingId, object value) => SetValue(settingId, null, null, value);
 
-        public abstract bool SetValue(SettingEnum settingId, string fullDriverName, Version fullDriverVersion, object value);
+        public virtual bool SetValue(SettingEnum settingId, string fullDriverName, Version fullDriverVersion, object value) => SetValue(settingId, value);
 
         public abstract object GetValue(SettingEnum settingId);
 

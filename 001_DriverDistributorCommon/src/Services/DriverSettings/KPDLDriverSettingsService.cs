@@ -79,7 +79,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
             // The lazy ".+?" followed by a CRLF replaces only the rest of the first default line;
             // a file with bare LF line endings is written back unchanged.
             var pattern = @"(\*"+ setting.DefaultValueId + @":\s*).+?(\r\n)";
-            var replacement = string.Format(@"$1{0}$2", value);
+            var replacement = string.Format(@"${{1}}{0}$2", value);
             var newText = Regex.Replace(text, pattern, replacement);
 
             File.WriteAllText(DriverFileLocation, newText);

@@ -120,7 +120,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
             string matcherStr = $@"(\*Feature:\s*?{setting.DriverId}.+?\*DefaultOption:\s).+?(\r\n)";
             // Keeps groups 1 and 2 and swaps only the text between them. Regex.Replace acts on
             // every match, not just the first.
-            string replacementStr = $"$1{value}$2";
+            string replacementStr = $"${{1}}{value}$2";
             var updatedSettingData = Regex.Replace(settingsData, matcherStr, replacementStr, RegexOptions.Singleline);
 
             File.WriteAllText(DriverFileLocation, updatedSettingData);
