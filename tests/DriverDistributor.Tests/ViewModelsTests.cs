@@ -1,0 +1,46 @@
+using System;
+using System.Linq;
+using DriverDistributor.Common.Messages;
+using DriverDistributor.Common.Models;
+using DriverDistributor.Common.ViewModels;
+using DriverDistributor.Localization;
+using GalaSoft.MvvmLight.Messaging;
+using Xunit;
+
+namespace DriverDistributor.Tests
+{
+    // The view models listen on Messenger.Default, so the classes that use it share one collection.
+    [Collection("Messenger")]
+    public class ViewModelsTests : IDisposable
+    {
+        public ViewModelsTests()
+        {
+            Messenger.Reset();
+        }
+
+        public void Dispose()
+        {
+            Messenger.Reset();
+        }
+
+        [Fact]
+        public void MessageDialogShowsTheSentDialogAndTakesUpdatesOnlyForItsTitle()
+        {
+            var dialog = new MessageDialogViewModel();
+
+            Messenger.Default.Send(new ShowDialogMessage(Resource.CLOSE, Resource.CLOSE_DIALOG_MESSAGE,
+                MessageDialogIconEnum.QUESTION, MessageDialogButtonEnum.CANCEL | MessageDialogButtonEnum.YES));
+            Assert.Equal(Resource.CLOSE, dialog.Title);
+            Assert.Equal(Resource.CLOSE_DIALOG_MESSAGE, dialog.Message);
+            Assert.Equal(MessageDialogIconEnum.QUESTION, dialog.IconEnum);
+            Assert.Equal(new[] { Resource.YES, Resource.CANCEL }, dialog.Buttons.Select(b => b.Content));
+            Assert.All(dialog.Buttons, b => Assert.Same(dialog.ButtonCommand, b.Command));
+
+            Messenger.Default.Send(new UpdateDialogMessage(Resource.ERROR, "other dialog"));
+            Assert.Equal(Resource.CLOSE_DIALOG_MESSAGE, dialog.Message);
+
+            Messenger.Default.Send(new UpdateDialogMessage(Resource.CLOSE, "50 %"));
+            Assert.Equal("50 %", dialog.Message);
+        }
+    }
+}
