@@ -42,5 +42,27 @@ namespace DriverDistributor.Tests
             Messenger.Default.Send(new UpdateDialogMessage(Resource.CLOSE, "50 %"));
             Assert.Equal("50 %", dialog.Message);
         }
+
+        [Fact]
+        public void DeleteDriverPageTakesItsMessagesAndResetsOnlyForItself()
+        {
+            var page = new DeleteDriverViewModel();
+
+            Messenger.Default.Send(new SelectedDeleteDriverMessage("startswith", "Office"));
+            Messenger.Default.Send(new UpdateDeleteDriverDialogMessage(Resource.STEP3, true));
+            Assert.Equal("startswith", page.SelectedFilter);
+            Assert.Equal("Office", page.PrinterName);
+            Assert.Equal(Resource.STEP3, page.HeaderTitle);
+            Assert.True(page.IsCancel);
+
+            Messenger.Default.Send(new ResetViewModelMessage(ViewModelName.DriverSettings));
+            Assert.Equal("Office", page.PrinterName);
+
+            Messenger.Default.Send(new ResetViewModelMessage(ViewModelName.DeleteDriver));
+            Assert.Equal("exact", page.SelectedFilter);
+            Assert.Equal("", page.PrinterName);
+            Assert.Equal(Resource.STEP2, page.HeaderTitle);
+            Assert.False(page.IsCancel);
+        }
     }
 }

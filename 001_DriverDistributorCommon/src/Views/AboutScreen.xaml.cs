@@ -42,8 +42,7 @@ namespace DriverDistributor.Common.Views
             {
                 ProcessStartInfo startInfo = new ProcessStartInfo
                 {
-                    FileName = "explorer.exe",
-                    Arguments = $"\"{filePath}\"",
+                    FileName = filePath,
                     UseShellExecute = true,
                 };
                 Process.Start(startInfo);
