@@ -97,8 +97,8 @@ namespace DriverDistributor.Common.UserControls
                 {
                     d1.CancellationTokenSource = new CancellationTokenSource();
                     // The retry repeats the whole load, so repeated timeouts keep retrying with no
-                    // upper bound.
-                    await CommonUtility.RunVoidTask(() => OnSourceChanged(d, e));
+                    // upper bound. It touches the control, so it is handed back to the UI thread.
+                    await CommonUtility.RunVoidTask(() => d.Dispatcher.Invoke(() => OnSourceChanged(d, e)));
                 }
             }
             catch (Exception ex)
