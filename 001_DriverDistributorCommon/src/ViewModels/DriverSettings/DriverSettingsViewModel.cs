@@ -977,7 +977,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             // A plugin counts as the security watermark if its name equals the resource text or,
             // failing that, its first file name contains "kmsp" in any case. Such a plugin needs
             // at least one File entry unless its name already matched.
-            IsSecWaterMarkSelectedForInstall = message.Plugins.Any(x => x.Name == Resource.SECURITY_WATERMARK || x.File[0].ToLower().Contains("kmsp"));
+            IsSecWaterMarkSelectedForInstall = message.SelectedPlugins.Any(x => x.Name == Resource.SECURITY_WATERMARK || x.File[0].ToLower().Contains("kmsp"));
         }
 
         /// <summary>

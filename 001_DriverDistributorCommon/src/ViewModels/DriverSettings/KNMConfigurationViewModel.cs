@@ -76,12 +76,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             set { Set(PasswordPropertyName, ref password, value); }
         }
 
-        public const string NotificationPolicyConflictsPropertyName = "NotificationPolicyConflicts";
-        /// <summary>
-        /// The property name differs from the constant and field names; bindings use
-        /// NoNotificationPolicyConflicts, while change notifications carry
-        /// "NotificationPolicyConflicts".
-        /// </summary>
+        public const string NotificationPolicyConflictsPropertyName = "NoNotificationPolicyConflicts";
         private bool notificationPolicyConflicts = false;
 
         public bool NoNotificationPolicyConflicts
@@ -90,10 +85,9 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             set { Set(NotificationPolicyConflictsPropertyName, ref notificationPolicyConflicts, value); }
         }
 
-        public const string PolicyContinuePrintingPropertyName = "PolicyContinuePrinting";
+        public const string PolicyContinuePrintingPropertyName = "NoPopupPolicyConflictContinue";
         /// <summary>
-        /// This field shares its name with the notification constant's value but backs
-        /// NoPopupPolicyConflictContinue, which defaults to true.
+        /// Backs NoPopupPolicyConflictContinue, which defaults to true.
         /// </summary>
         private bool PolicyContinuePrinting = true;
 
