@@ -1,3 +1,5 @@
+using DriverDistributor.Common.CustomControls.PasswordBoxMVVM;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DriverDistributor.Common.Views.DriverSettings
@@ -7,6 +9,12 @@ namespace DriverDistributor.Common.Views.DriverSettings
         public KNMConfiguration()
         {
             InitializeComponent();
+        }
+
+        private void passwordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var passwordBox = sender as PasswordBox;
+            PasswordBoxMVVMAttachedProperties.SetEncryptedPassword(passwordBox, passwordBox.SecurePassword);
         }
     }
 }
