@@ -82,5 +82,11 @@ namespace DriverDistributor.Common.Views
             confirmAdminInteractiveLoginPasswordPasswordBoxElementBindingExpression.UpdateSource();
             confirmAdminPasswordPasswordBoxElementBindingExpression.UpdateSource();
         }
+
+        private void passwordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var passwordBox = sender as PasswordBox;
+            DriverDistributor.Common.CustomControls.PasswordBoxMVVM.PasswordBoxMVVMAttachedProperties.SetEncryptedPassword(passwordBox, passwordBox.SecurePassword);
+        }
     }
 }
