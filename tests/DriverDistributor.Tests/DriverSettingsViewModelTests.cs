@@ -109,6 +109,18 @@ namespace DriverDistributor.Tests
         }
 
         [Fact]
+        public void KnmDialogRaisesItsPolicyFlagsUnderTheirOwnNames()
+        {
+            var knm = new KNMConfigurationViewModel();
+            var raised = new List<string>();
+            knm.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            knm.NoNotificationPolicyConflicts = true;
+            knm.NoPopupPolicyConflictContinue = false;
+            Assert.Equal(new[] { nameof(knm.NoNotificationPolicyConflicts), nameof(knm.NoPopupPolicyConflictContinue) }, raised);
+        }
+
+        [Fact]
         public void ResetsOnlyOnItsOwnResetMessage()
         {
             _settings.PrinterName = "Office";
