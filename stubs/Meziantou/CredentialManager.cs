@@ -8,39 +8,30 @@ namespace Meziantou.Framework.Win32
 {
     public enum CredentialType
     {
-        Generic = 1,
+        Generic,
     }
 
     public enum CredentialPersistence
     {
-        Session = 1,
-        LocalMachine = 2,
-        Enterprise = 3,
+        LocalMachine,
     }
 
     public enum CredentialSaveOption
     {
         Unselected,
         Selected,
-        Hidden,
     }
 
     public class Credential
     {
         public Credential(CredentialType credentialType, string applicationName, string userName, string password, string comment)
         {
-            CredentialType = credentialType;
-            ApplicationName = applicationName;
             UserName = userName;
             Password = password;
-            Comment = comment;
         }
 
-        public CredentialType CredentialType { get; }
-        public string ApplicationName { get; }
         public string UserName { get; }
         public string Password { get; }
-        public string Comment { get; }
     }
 
     public class CredentialResult
