@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace DriverDistributor.Common.Services
@@ -8,11 +9,11 @@ namespace DriverDistributor.Common.Services
         public static bool Is64Bit => new SystemUtility().Is64Bit;
 
         /// <summary>
-        /// Runs the action off the caller's thread.
+        /// Runs the action on the caller's synchronization context.
         /// </summary>
         public static Task RunVoidTask(Action action)
         {
-            return Task.Run(action);
+            return Task.Factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 }

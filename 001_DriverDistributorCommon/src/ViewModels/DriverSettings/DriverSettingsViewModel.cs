@@ -3314,7 +3314,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 if (SelectedDriver.Name.Contains("KX"))
                 {
                     driverSettingsService = new KXDriverSettingsService();
-                    driverSettingsService.DriverFileLocation = infReader.GetDataFileFullPath(driverFilePath, message.Device.Name);
+                    driverSettingsService.DriverFileLocation = infReader.GetDataFileFullPath(driverFilePath, SelectedPrinter.Name);
                     // Settings are read only from an existing data file whose extension does not
                     // contain ".md". Otherwise the Basic, Advanced and Layout pages are hidden.
                     if (File.Exists(driverSettingsService.DriverFileLocation) && !Path.GetExtension(driverSettingsService.DriverFileLocation).Contains(".md"))
