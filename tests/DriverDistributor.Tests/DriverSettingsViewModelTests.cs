@@ -125,6 +125,7 @@ namespace DriverDistributor.Tests
         {
             _settings.PrinterName = "Office";
             _settings.IsLockCheckedEcoprint = true;
+            _settings.DeviceOptionList.Add(new DeviceOption { Description = "Finisher", IsSelected = true });
 
             Messenger.Default.Send(new ResetViewModelMessage(ViewModelName.DeleteDriver));
             Assert.Equal("Office", _settings.PrinterName);
@@ -133,6 +134,7 @@ namespace DriverDistributor.Tests
             Assert.Equal("", _settings.PrinterName);
             Assert.False(_settings.IsLockCheckedEcoprint);
             Assert.Empty(Last.LockSettingInfo.SettingsToLock);
+            Assert.Empty(Last.DeviceOptions);
         }
     }
 }

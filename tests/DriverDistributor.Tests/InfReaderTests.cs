@@ -104,6 +104,7 @@ EnableDuplex=1
                     Assert.Equal("Office (2)", await reader.GetUniquePrinterName("Office"));
                     Assert.Equal("Example Printer 200 KX (1)", await reader.GetFullModelNameViaPNF(device, pnf, true));
                     Assert.Equal("Example Printer 200 KX", await reader.GetFullModelNameViaPNF(device, pnf));
+                    await Assert.ThrowsAsync<System.Collections.Generic.KeyNotFoundException>(() => reader.GetFullModelNameViaPNF(new Printer { Name = "Printer 300" }, pnf));
                 }
                 finally
                 {

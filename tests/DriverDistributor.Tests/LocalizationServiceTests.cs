@@ -17,6 +17,13 @@ namespace DriverDistributor.Tests
             public override string TwoLetterISOLanguageName => "no";
         }
 
+        /// <summary>Windows names the neutral Chinese culture "Chinese", with no script.</summary>
+        private class WindowsChinese : CultureInfo
+        {
+            public WindowsChinese() : base("zh") { }
+            public override string EnglishName => "Chinese";
+        }
+
         private readonly LocalizationService _service = new LocalizationService();
 
         [Fact]
@@ -46,6 +53,9 @@ namespace DriverDistributor.Tests
             Assert.Equal("PT-BR", _service.GetEULALanguageCode(new CultureInfo("pt-BR")));
             Assert.Equal("zh-Hans", _service.GetTwoLanguageCode(new CultureInfo("zh-CN")));
             Assert.Equal("TCH", _service.GetEULALanguageCode(new CultureInfo("zh-TW")));
+            Assert.Equal("EN", _service.GetEULALanguageCode(new WindowsChinese()));
+            Assert.Equal("English", _service.GetLOT4LanguageCode(new WindowsChinese()));
+            Assert.Equal("0009", _service.GetKCInstLanguageCode(new WindowsChinese()));
 
             var swahili = new CultureInfo("sw-KE");
             Assert.Equal("en", _service.GetTwoLanguageCode(swahili));
@@ -86,7 +96,33 @@ namespace DriverDistributor.Tests
                 Assert.True(_service.IsLOT4Supported());
                 geo.SetValue("Nation", "122");
                 Assert.False(_service.IsLOT4Supported());
+                // No region has this GeoId.
+                geo.SetValue("Nation", "999999");
+                Assert.False(_service.IsLOT4Supported());
+
+                // Toronto is four or five hours west of UTC, a time Canada keeps and Japan does not.
+                var zone = System.Environment.GetEnvironmentVariable("TZ");
+                SetTimeZone("America/Toronto");
+                try
+                {
+                    geo.SetValue("Nation", "122");
+                    Assert.False(_service.IsLOT4Supported());
+                    geo.SetValue("Nation", "39");
+                    Assert.True(_service.IsLOT4Supported());
+                }
+                finally
+                {
+                    SetTimeZone(zone);
+                }
             }
+        }
+
+        /// <summary>Mono reads TZ and keeps TimeZone.CurrentTimeZone until its cache is dropped.</summary>
+        private static void SetTimeZone(string zone)
+        {
+            System.Environment.SetEnvironmentVariable("TZ", zone);
+            System.TimeZoneInfo.ClearCachedData();
+            typeof(System.TimeZone).GetField("currentTimeZone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
     }
 }

@@ -97,6 +97,11 @@ namespace DriverDistributor.Tests
                 {
                     Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(Server)).StatusCode);
                 }
+                // Disposing a client leaves the kept handler usable for the next one.
+                using (var client = await NetworkService.GetHttpClient(Server))
+                {
+                    Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(Server)).StatusCode);
+                }
                 var proxy = (WebProxy)(await NetworkService.GetHttpClientHandler(Server)).Proxy;
                 Assert.Equal("alice", ((NetworkCredential)proxy.Credentials).UserName);
                 Assert.False(NetworkService.TryResetProxy());

@@ -159,6 +159,8 @@ ProfName1=""Eco JP""
                 var eco = new Profile { Name = "Eco", FileLocation = Path.Combine(_files.Root, "Utility", "PostInst", "Eco.kxp") };
                 Assert.True(service.ImportProfile(eco, "Printer"));
                 Assert.False(service.ImportProfile(new Profile { Name = "Unknown", FileLocation = eco.FileLocation }, "Printer"));
+                // Draft has no Strings.u.0011 text, so there is nothing to retry with.
+                Assert.False(service.ImportProfile(new Profile { Name = "Draft", FileLocation = eco.FileLocation }, "Printer"));
             }
             finally
             {

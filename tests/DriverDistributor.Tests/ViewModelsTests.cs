@@ -41,6 +41,9 @@ namespace DriverDistributor.Tests
 
             Messenger.Default.Send(new UpdateDialogMessage(Resource.CLOSE, "50 %"));
             Assert.Equal("50 %", dialog.Message);
+
+            Messenger.Default.Send(new ShowDialogMessage(Resource.ERROR, "failed", MessageDialogIconEnum.ERROR, MessageDialogButtonEnum.OK));
+            Assert.Equal(new[] { Resource.OK }, dialog.Buttons.Select(b => b.Content));
         }
 
         [Fact]
@@ -54,6 +57,7 @@ namespace DriverDistributor.Tests
             Assert.Equal("Office", page.PrinterName);
             Assert.Equal(Resource.STEP3, page.HeaderTitle);
             Assert.True(page.IsCancel);
+            Assert.False(page.FinishCommand.CanExecute(null));
 
             Messenger.Default.Send(new ResetViewModelMessage(ViewModelName.DriverSettings));
             Assert.Equal("Office", page.PrinterName);

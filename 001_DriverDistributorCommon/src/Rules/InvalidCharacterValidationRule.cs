@@ -26,7 +26,7 @@ namespace DriverDistributor.Common.Rules
             if (!Wrapper.Enabled)
                 return ValidationResult.ValidResult;
 
-            if (!Regex.IsMatch(value.ToString(), pattern))
+            if (!Regex.IsMatch((value ?? "").ToString(), pattern))
                 return ValidationResult.ValidResult;
 
             return new ValidationResult(false, "");

@@ -41,7 +41,7 @@ namespace DriverDistributor.Common.Rules
             if (!Wrapper.Enabled || (!IsDirty && cultureInfo != null))
                 return ValidationResult.ValidResult;
 
-            if (string.IsNullOrEmpty(value.ToString()))
+            if (string.IsNullOrEmpty((value ?? "").ToString()))
                 return ValidationResult.ValidResult;
 
             // Text that does not parse leaves valueNum at 0. With minimum 5, "abc" fails and "007"

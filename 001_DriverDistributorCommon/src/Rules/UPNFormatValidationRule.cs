@@ -38,9 +38,9 @@ namespace DriverDistributor.Common.Rules
             if (!Wrapper.Enabled || (!IsDirty && cultureInfo != null))
                 return ValidationResult.ValidResult;
 
-            if (value.ToString().Length >= minCharCount)
+            if ((value ?? "").ToString().Length >= minCharCount)
             {
-                var upnMatch = Regex.IsMatch(value.ToString(), @"^.+@+.+\.");
+                var upnMatch = Regex.IsMatch((value ?? "").ToString(), @"^.+@+.+\.");
                 if (!upnMatch)
                     return new ValidationResult(false, "");
             }

@@ -22,6 +22,11 @@ namespace DriverDistributor.Common.Rules
                 if (BindingOperations.IsDataBound(parent, entry.Property))
                 {
                     Binding binding = BindingOperations.GetBinding(parent, entry.Property);
+                    // A multi-binding or priority binding has no single Binding with rules to run.
+                    if (binding == null)
+                    {
+                        continue;
+                    }
                     foreach (ValidationRule rule in binding.ValidationRules)
                     {
                         // Passing a null culture tells the rules to skip their "not yet dirty"

@@ -309,6 +309,7 @@ namespace DriverDistributor.Common.Services
                 if (modelSecDef == null)
                 {
                     Log.Error("Cannot find {Device} in {InfLocation}", device.Name, infLocation);
+                    throw new KeyNotFoundException();
                 }
                 
                 var printerName = modelSecDef.KeyName;

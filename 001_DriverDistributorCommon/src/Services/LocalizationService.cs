@@ -74,9 +74,6 @@ namespace DriverDistributor.Common.Services
         public string GetEULALanguageCode(CultureInfo cultureInfo)
         {
             var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
-            // Throws KeyNotFoundException when the culture is Chinese but its English name says
-            // neither "Simplified" nor "Traditional", since the key then comes back as an empty
-            // string.
             return this._languageDictForEULA[pocetLanguageCode];
         }
 
@@ -119,8 +116,7 @@ namespace DriverDistributor.Common.Services
                 { "sv", 29 },
                 { "tr", 31 },
             };
-            // Unknown codes, including the empty string from an unmatched Chinese culture, fall
-            // through to the English ID rather than throwing.
+            // Unknown codes fall through to the English ID rather than throwing.
             if (dictLocalID.TryGetValue(pocetLanguageCode, out int localeID))
             {
                 return localeID;
@@ -191,12 +187,12 @@ namespace DriverDistributor.Common.Services
         #region Two letter language code
 
         /// <summary>
-        /// The fallback to "en" covers only languages that have no key; a "zh" culture naming
-        /// neither script leaves the code empty and the final indexer throws.
+        /// The fallback to "en" covers languages that have no key and a "zh" culture naming
+        /// neither script.
         /// </summary>
         public string GetKCInstLanguageCode(CultureInfo cultureInfo)
         {
-            string languageCode = "";
+            string languageCode = "en";
             if (this._kconInstLanguageCodeDict.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
             {
                 if (cultureInfo.TwoLetterISOLanguageName == "pt")
@@ -246,11 +242,11 @@ namespace DriverDistributor.Common.Services
 
         /// <summary>
         /// Membership is tested against the EULA table, so only its languages are kept; everything
-        /// else except "zh" becomes "en".
+        /// else, and a "zh" culture naming neither script, becomes "en".
         /// </summary>
         public string GetTwoLanguageCode(CultureInfo cultureInfo)
         {
-            string languageCode = "";
+            string languageCode = "en";
             if (this._languageDictForEULA.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
             {
                 if (cultureInfo.TwoLetterISOLanguageName == "pt")
@@ -298,9 +294,10 @@ namespace DriverDistributor.Common.Services
             // int.Parse throws if the value is not numeric.
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Control Panel\International\Geo");
             var nationCode = (string)key.GetValue("Nation");
+            key.Dispose();
             // Builds a RegionInfo for every specific culture and keeps the first whose GeoId
-            // equals the nation code; region is null when none matches, and the comparisons below
-            // then throw.
+            // equals the nation code; region is null when none matches, and no region check below
+            // then holds.
             var region = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
                 .Select(b => new RegionInfo(b.ToString())).FirstOrDefault(b => b.GeoId == int.Parse(nationCode));
 
@@ -319,7 +316,7 @@ namespace DriverDistributor.Common.Services
             // Offsets are compared as TimeSpan.ToString() text, for example one hour east gives
             // "01:00:00" and five hours west gives "-05:00:00", so each entry must use that exact
             // format.
-            if (MST7MDTArray.Contains(region.DisplayName))
+            if (MST7MDTArray.Contains(region?.EnglishName))
             {
                 if (MST7MDT.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
                 {
@@ -327,7 +324,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            if (region.EnglishName == "United States")
+            if (region?.EnglishName == "United States")
             {
                 if (AST4ADT3Array.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
                 {
@@ -335,7 +332,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            if (ChST.Contains(region.DisplayName))
+            if (ChST.Contains(region?.EnglishName))
             {
                 if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("10:00:00"))
                 {
@@ -343,7 +340,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            if (AST.Contains(region.DisplayName))
+            if (AST.Contains(region?.EnglishName))
             {
                 if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("-04:00:00"))
                 {
@@ -351,7 +348,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            if (region.DisplayName == "Australia")
+            if (region?.EnglishName == "Australia")
             {
                 if (AEST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
                 {
@@ -359,7 +356,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            if (region.DisplayName == "New Zealand")
+            if (region?.EnglishName == "New Zealand")
             {
                 if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("12:00:00"))
                 {
@@ -367,9 +364,7 @@ namespace DriverDistributor.Common.Services
                 }
             }
 
-            // Runs for every region, so any machine whose offset is between -3 and -8 hours
-            // returns true whatever its country.
-            if (NZST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+            if (region?.EnglishName == "Canada" && NZST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
             {
                 return true;
             }

@@ -140,9 +140,8 @@ namespace DriverDistributor.Common.Services
                 handler = _defaultHandler;
             }
 
-            // Passing true means disposing this client also disposes the handler, which is the
-            // cached or shared one.
-            return new HttpClient(handler, true);
+            // The handler is the cached or shared one, so disposing this client leaves it open.
+            return new HttpClient(handler, false);
         }
 
         /// <summary>

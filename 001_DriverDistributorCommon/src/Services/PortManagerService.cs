@@ -181,10 +181,9 @@ namespace DriverDistributor.Common.Services
                 using (ManagementClass c = new ManagementClass("Win32_TCPIPPrinterPort"))
                 {
                     c.Get();
-                    // A new instance with only the key Name set is enough for WMI to delete the
-                    // existing port with that name.
-                    ManagementObject selectedPort = c.CreateInstance();
-                    selectedPort["Name"] = port.PortName;
+                    // The existing port is bound by its key path, since WMI deletes only an
+                    // object that has one.
+                    ManagementObject selectedPort = new ManagementObject(c.Scope, new ManagementPath("Win32_TCPIPPrinterPort.Name='" + port.PortName + "'"), null);
                     selectedPort.Delete();
                 }
             }

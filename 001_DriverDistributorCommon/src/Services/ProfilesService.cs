@@ -395,7 +395,7 @@ namespace DriverDistributor.Common.Services
             {
                 var data = IniParser.ReadFile(stringLocation);
 
-                var translatedText = data[localizedSection][keyName].Trim('"');
+                var translatedText = data[localizedSection]?[keyName]?.Trim('"');
 
                 return translatedText;
             }

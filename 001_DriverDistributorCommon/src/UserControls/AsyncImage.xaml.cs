@@ -57,7 +57,7 @@ namespace DriverDistributor.Common.UserControls
 
                     var bitmap = new BitmapImage();
                     // OnLoad makes the bitmap copy the whole stream during EndInit, so the stream
-                    // is no longer needed once the picture is shown.
+                    // is released right after it.
                     bitmap.CacheOption = BitmapCacheOption.OnLoad;
                     bitmap.BeginInit();
                     // Throws UriFormatException for relative paths, which lands in the general
@@ -71,17 +71,22 @@ namespace DriverDistributor.Common.UserControls
                         // ResponseHeadersRead returns once headers arrive; the body is read later
                         // as a stream by the bitmap.
                         var response = await httpClient.GetAsync(image.Source, HttpCompletionOption.ResponseHeadersRead, image.CancellationTokenSource.Token);
+                        // On .NET Framework a failed status disposes the response content here.
                         response.EnsureSuccessStatusCode();
                         // CAMO returns 200 OK response for image not found
                         // and returns 404.html instead. To prevent the browser from displaying
                         // a broken image icon, github returns a placeholder image.
                         // We need to manually check if the image is not found   
                         if (response.RequestMessage.RequestUri.OriginalString.EndsWith("404.html", StringComparison.CurrentCultureIgnoreCase))
+                        {
+                            response.Dispose();
                             throw new FileNotFoundException("Image not found");
+                        }
 
                         bitmap.StreamSource = await response.Content.ReadAsStreamAsync();
                     }
                     bitmap.EndInit();
+                    bitmap.StreamSource.Dispose();
                     image.image.Source = bitmap;
                     image.progressBar.Visibility = Visibility.Collapsed;
                     image.image.Visibility = Visibility.Visible;

@@ -188,14 +188,19 @@ namespace DriverDistributor.Common.ViewModels
         }
 
         /// <summary>
-        /// The parameter must be the TabControl, because each tab is validated one by one.
+        /// The parameter must be the TabControl, because each tab is validated one by one; until
+        /// it is bound, Finish is not available.
         /// </summary>
         private bool CanFinish(object parameter)
         {
+            if (!(parameter is TabControl tabControl))
+            {
+                return false;
+            }
             List<bool> results = new List<bool>();
             // Every tab is checked without stopping early, so the last invalid tab ends up
             // selected and the user sees a tab with errors.
-            foreach (TabItem tab in (parameter as TabControl).Items)
+            foreach (TabItem tab in tabControl.Items)
             {
                 DependencyObject content = new DependencyObject();
                 // Tabs wrapped in a ScrollViewer are validated on their inner content, since the

@@ -60,8 +60,8 @@ namespace DriverDistributor.Common.ViewModels
         /// </summary>
         private void AddButtons(MessageDialogButtonEnum buttons)
         {
-            // Buttons are only ever added, never removed, so a second ShowDialogMessage adds to
-            // the buttons already there.
+            // A second ShowDialogMessage replaces the buttons of the first.
+            Buttons.Clear();
             if (buttons.HasFlag(MessageDialogButtonEnum.OK))
             {
                 Buttons.Add(new Button(Resource.OK, ButtonCommand));

@@ -115,9 +115,8 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
         private bool CanExecuteFinishCommand(object content)
         {
-            // A null parameter, or one that is not a DependencyObject, is passed on to
-            // Validator.IsValid as null.
-            return Validator.IsValid(content as DependencyObject);
+            // Until the parameter is bound to a DependencyObject, Finish is not available.
+            return content is DependencyObject page && Validator.IsValid(page);
         }
 
         /// <summary>

@@ -65,9 +65,9 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
         private bool CanFinish(object parameter)
         {
-            // The command parameter is expected to be the view's root element; anything else
-            // becomes null for the validator.
-            return Validator.IsValid(parameter as System.Windows.DependencyObject);
+            // The command parameter is expected to be the view's root element; until it is bound,
+            // Finish is not available.
+            return parameter is System.Windows.DependencyObject page && Validator.IsValid(page);
         }
 
         public RelayCommand CancelCommand

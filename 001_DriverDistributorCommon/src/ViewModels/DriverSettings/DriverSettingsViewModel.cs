@@ -1738,9 +1738,9 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                         }
                     }
                     int optionIndexFromValue = 0;
-                    // When the INF enables duplex, the long-edge option is chosen by its
-                    // Description instead of the stored Value.
-                    if (infReader.GetEnableDuplex(driverEntryPointLocation))
+                    // When the INF enables duplex and the long-edge option is listed, it is chosen
+                    // by its Description instead of the stored Value.
+                    if (infReader.GetEnableDuplex(driverEntryPointLocation) && duplexMode.Options.Any(x => x.Description == Resource.FLIP_ON_LONG_EDGE))
                     {
                         optionIndexFromValue = duplexMode.Options.IndexOf(
                             duplexMode.Options.FirstOrDefault(x => (x.Description == Resource.FLIP_ON_LONG_EDGE))
@@ -3427,7 +3427,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             IsJobAccounting = false;
             IsAccountIdPromptChecked = false;
             SpecificAccountId = "";
-            SelectedDeviceOptions.Clear();
+            SelectedDeviceOptions.ForEach(x => x.IsSelected = false);
             IsJobStorageEnabled = false;
             JobStorageUserConfig = new JobStorageData
             {

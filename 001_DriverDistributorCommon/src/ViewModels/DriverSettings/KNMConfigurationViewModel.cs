@@ -132,8 +132,8 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         private bool CanExecuteFinishCommand(object content)
         {
             // Finish is enabled only while the content element passed as parameter has no
-            // validation errors.
-            return Validator.IsValid(content as DependencyObject);
+            // validation errors; until it is bound, Finish is not available.
+            return content is DependencyObject page && Validator.IsValid(page);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace DriverDistributor.Common.Views.DriverSettings
 
         /// <summary>
         /// Caps the OTP timer at 1000 while the user types. Empty text is left alone so the field
-        /// can be cleared. Text that is not a whole number makes int.Parse throw.
+        /// can be cleared. Text that is not a whole number is left for the rules to report.
         /// </summary>
         private void OtpTimerTextBox_ValueChanged(object sender, TextChangedEventArgs e)
         {
@@ -26,7 +26,7 @@ namespace DriverDistributor.Common.Views.DriverSettings
             {
                 return;
             }
-            if (int.Parse(textBoxControl.Text) > 1000)
+            if (int.TryParse(textBoxControl.Text, out int number) && number > 1000)
             {
                 // Setting Text fires this handler again, but "1000" is not above the cap, so it
                 // stops after one pass.
