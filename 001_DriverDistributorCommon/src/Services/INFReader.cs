@@ -122,7 +122,7 @@ namespace DriverDistributor.Common.Services
 
             // The last comma-separated part of the Manufacturer value is the decoration, so
             // "Mfr,NTamd64" gives the section "Mfr.NTamd64".
-            string manufacturerModelSections = ini["Manufacturer"].FirstOrDefault().Value.Split(',').LastOrDefault();
+            string manufacturerModelSections = ini["Manufacturer"].FirstOrDefault().Value.Split(',').LastOrDefault().Trim();
 
             string modelSection = manufacturerSection + "." + manufacturerModelSections;
             foreach (var model in ini[modelSection])
@@ -175,6 +175,7 @@ namespace DriverDistributor.Common.Services
                 var extractProcess = CreateProcess("cmd.exe", string.Join(" ", extractArgs));
                 extractProcess.Start();
                 extractProcess.WaitForExit();
+                extractProcess.Dispose();
 
                 datafilePath = Path.Combine(Path.GetDirectoryName(datafilePath), Path.GetFileNameWithoutExtension(datafilePath) + ".xml");
             }

@@ -195,13 +195,14 @@ namespace DriverDistributor.Common.Services
             if (!sourcePath.ToLower().Contains("prndrv"))
             {
                 // Each folder containing "prndrv" rewrites sourcePath, so when several match, the
-                // last one wins; only the first subfolder of each is used.
+                // last one wins; only the first subfolder of each is used, or the folder itself
+                // when it has none.
                 foreach (var dir in Directory.GetDirectories(Path.GetFullPath(Path.Combine(directoryName, Path.GetDirectoryName(sourcePath)))))
                 {
                     if (dir.ToLower().Contains("prndrv"))
                     {
                         var dirs = Directory.GetDirectories(dir);
-                        sourcePath = Path.Combine(Path.GetDirectoryName(sourcePath), Path.GetFileName(dir), Path.GetFileName(dirs.FirstOrDefault()), Path.GetFileName(sourcePath));
+                        sourcePath = Path.Combine(Path.GetDirectoryName(sourcePath), Path.GetFileName(dir), Path.GetFileName(dirs.FirstOrDefault()) ?? "", Path.GetFileName(sourcePath));
                     }
                 }
             }
@@ -337,8 +338,7 @@ namespace DriverDistributor.Common.Services
                     return grantAccess;
                 }
                 // Type 4 is REG_DWORD; the value 1 is written as 4 bytes.
-                SetPrinterDataEx(hPrinter, "PrinterDriverData", "ChinaRedEnabled", 0x00000004, BitConverter.GetBytes(1), 4);
-                if (GetLastError() != 0)
+                if (SetPrinterDataEx(hPrinter, "PrinterDriverData", "ChinaRedEnabled", 0x00000004, BitConverter.GetBytes(1), 4) != 0)
                 {
                     errorMessage = "Unable to enable china red in the printer data.";
                 }

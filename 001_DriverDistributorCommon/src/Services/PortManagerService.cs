@@ -113,6 +113,8 @@ namespace DriverDistributor.Common.Services
                     IsProtocolRAW = Convert.ToInt32(port.Properties["Protocol"].Value) == 1 ? true : false,
                 });
             }
+            o.Dispose();
+            mo.Dispose();
             // Sorted by port name so the job-control port is not always first.
             return ports.OrderBy(c => c.PortName).ToList();
         }
@@ -136,8 +138,7 @@ namespace DriverDistributor.Common.Services
                 throw new Win32Exception(rc);
             }
 
-            // Freed only on the success path; if the second call fails, the buffer is not released
-            // before the throw.
+            // Freed after the entries are read, or before the throw when the second call fails.
             IntPtr pPorts = Marshal.AllocHGlobal((int)cbNeeded);
             if (EnumPorts(null, 2, pPorts, cbNeeded, ref cbNeeded, ref cbReturned))
             {
@@ -163,7 +164,9 @@ namespace DriverDistributor.Common.Services
             }
             else
             {
-                throw new Win32Exception(Marshal.GetLastWin32Error());
+                int error = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(pPorts);
+                throw new Win32Exception(error);
             }
         }
 

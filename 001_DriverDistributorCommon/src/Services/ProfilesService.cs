@@ -88,7 +88,7 @@ namespace DriverDistributor.Common.Services
                 // Both operands of & are evaluated, so the Setup section is read for every
                 // printer. For a JP printer whose setup file has a KXVersion key, the plain
                 // Profile section is read instead.
-                if (isJP & data.Sections["Setup"].FirstOrDefault(x => x.KeyName == "KXVersion") != null)
+                if (isJP & data.Sections["Setup"]?.FirstOrDefault(x => x.KeyName == "KXVersion") != null)
                 {
                     profilesSection = PROFILES_SECTION;
                 }

@@ -42,8 +42,8 @@ namespace DriverDistributor.Common.Views
             {
                 ProcessStartInfo startInfo = new ProcessStartInfo
                 {
-                    FileName = "explorer.exe",
-                    Arguments = $"\"{filePath}\"",
+                    // Opened by the shell directly, so a missing file fails the start.
+                    FileName = filePath,
                     UseShellExecute = true,
                 };
                 Process.Start(startInfo);

@@ -47,9 +47,9 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
                     // For a line like "*InputSlot Tray1/Upper Tray: ...", the part before ':'
                     // gives optionId "Upper Tray", optionValue "Tray1" and descriptionId
-                    // "InputSlot".
+                    // "InputSlot". With no "/Upper Tray", optionId is "Tray1".
                     var splitted = line.Split(':');
-                    var optionId = splitted[0].Split('/').LastOrDefault();
+                    var optionId = splitted[0].Contains("/") ? splitted[0].Split('/').LastOrDefault() : splitted[0].Split(' ').LastOrDefault();
                     var optionValue = string.Join("", splitted[0].Split('/')[0]).Split(' ').LastOrDefault();
                     var descriptionId = string.Join("", splitted[0].Split('/')[0]).Split(' ').FirstOrDefault().Trim('*');
 
@@ -76,9 +76,9 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
             var text = File.ReadAllText(DriverFileLocation);
 
-            // The lazy ".+?" followed by a CRLF replaces only the rest of the first default line;
-            // a file with bare LF line endings is written back unchanged.
-            var pattern = @"(\*"+ setting.DefaultValueId + @":\s*).+?(\r\n)";
+            // The lazy ".+?" followed by a line break or the end of the file replaces only the
+            // rest of the default line, whether the file uses CRLF or LF.
+            var pattern = @"(\*"+ setting.DefaultValueId + @":\s*).+?(\r?\n|$)";
             var replacement = string.Format(@"${{1}}{0}$2", value);
             var newText = Regex.Replace(text, pattern, replacement);
 
@@ -92,9 +92,8 @@ namespace DriverDistributor.Common.Services.DriverSettings
             var setting = AllSettings.FirstOrDefault(c => c.Id.Equals(settingId));
 
             var lines = File.ReadAllText(DriverFileLocation);
-            // Needs a CRLF after the value, so a value on the last line with no line break, or in
-            // an LF-only file, gives null.
-            var pattern = @"\*" + setting.DefaultValueId + @":\s*(.+)\r\n";
+            // The value ends at a CRLF or LF, or at the end of the file.
+            var pattern = @"\*" + setting.DefaultValueId + @":\s*(.+?)\r?(\n|$)";
             var match = Regex.Match(lines, pattern);
             if (match.Success && match.Groups.Count > 1)
             {

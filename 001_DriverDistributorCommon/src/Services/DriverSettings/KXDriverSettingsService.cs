@@ -282,6 +282,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
             SetKxProcess.Start();
             SetKxProcess.WaitForExit();
+            SetKxProcess.Dispose();
             return true;
         }
 
@@ -508,10 +509,11 @@ namespace DriverDistributor.Common.Services.DriverSettings
                         string.Join(" ", compArgs));
             compress.Start();
             compress.WaitForExit();
+            compress.Dispose();
         }
 
         /// <summary>
-        /// Only configures the process. Callers must call Start and WaitForExit themselves.
+        /// Only configures the process. Callers must call Start, WaitForExit and Dispose themselves.
         /// </summary>
         private Process RunSetKxProcess(string setKxLocation, string argument = "")
         {

@@ -115,9 +115,8 @@ namespace DriverDistributor.Common.Services.DriverSettings
             var settingsData = File.ReadAllText(DriverFileLocation);
 
             // With Singleline, ".+?" can cross lines. This targets the first "*DefaultOption:"
-            // after the feature line up to the next CRLF. A file that uses only LF never matches
-            // and is written back unchanged.
-            string matcherStr = $@"(\*Feature:\s*?{setting.DriverId}.+?\*DefaultOption:\s).+?(\r\n)";
+            // after the feature line up to the next CRLF or LF, or the end of the file.
+            string matcherStr = $@"(\*Feature:\s*?{setting.DriverId}.+?\*DefaultOption:\s).+?(\r?\n|$)";
             // Keeps groups 1 and 2 and swaps only the text between them. Regex.Replace acts on
             // every match, not just the first.
             string replacementStr = $"${{1}}{value}$2";
@@ -128,8 +127,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
         }
 
         /// <summary>
-        /// Returns the raw option text, or null when the feature has no DefaultOption followed by
-        /// CRLF.
+        /// Returns the raw option text, or null when the feature has no DefaultOption.
         /// </summary>
         public override object GetValue(SettingEnum settingId)
         {
@@ -139,7 +137,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
             // Must stay the same as the SetValue pattern, so that a read and a write find the same
             // DefaultOption line.
-            string matcherStr = $@"\*Feature:\s*?{setting.DriverId}.+?\*DefaultOption:\s(.+?)\r\n";
+            string matcherStr = $@"\*Feature:\s*?{setting.DriverId}.+?\*DefaultOption:\s(.+?)\r?(\n|$)";
 
             var match = Regex.Match(settingsData, matcherStr, RegexOptions.Singleline);
 

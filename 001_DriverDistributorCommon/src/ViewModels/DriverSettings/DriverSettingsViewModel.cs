@@ -2919,8 +2919,9 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 // so its copy becomes office1.kxp.
                 if (File.Exists(imporedKXPLoc))
                 {
-                    var existingKXPFileList = Directory.GetFiles(profileImportedLoc).Where(x => Path.GetFileNameWithoutExtension(x).StartsWith(importedKXPFilename)).ToArray();
-                    Array.Sort(existingKXPFileList);
+                    var existingKXPFileList = Directory.GetFiles(profileImportedLoc).Where(x => Path.GetFileNameWithoutExtension(x).StartsWith(importedKXPFilename, StringComparison.OrdinalIgnoreCase)).ToArray();
+                    // Shorter names first, so "office10" sorts after "office9".
+                    Array.Sort(existingKXPFileList, (a, b) => a.Length != b.Length ? a.Length.CompareTo(b.Length) : string.Compare(a, b, StringComparison.OrdinalIgnoreCase));
                     string stringNumericSuffix = string.Concat(Path.GetFileNameWithoutExtension(existingKXPFileList.Last()).Substring(importedKXPFilename.Length).Where(char.IsDigit));
                     int numericSuffix = 0;
                     if (int.TryParse(stringNumericSuffix, out numericSuffix))
