@@ -169,11 +169,11 @@ namespace DriverDistributor.Common.Services
 
             // The library expects ciphertext and tag as one buffer when decrypting.
             var cipherTextWithTag = cipherText.Concat(tag).ToArray();
-            var presentation = gcm.ProcessBytes(cipherTextWithTag, 0, cipherTextWithTag.Length, plainText, 0);
+            var len = gcm.ProcessBytes(cipherTextWithTag, 0, cipherTextWithTag.Length, plainText, 0);
 
             // DoFinal checks the tag and throws if the key, nonce or data do not match, so a wrong
             // key never returns garbage text.
-            gcm.DoFinal(plainText, presentation);
+            gcm.DoFinal(plainText, len);
 
             return Encoding.UTF8.GetString(plainText);
         }

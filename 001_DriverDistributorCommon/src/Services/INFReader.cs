@@ -100,7 +100,7 @@ namespace DriverDistributor.Common.Services
         {
             IniData ini = IniParser.ReadFile(infFile);
 
-            var version = ini["Version"]["DriverVer"];
+            var version = ini[VersionSection][DriverVerKey];
             // DriverVer is normally "date,version"; only the part after the last comma is kept,
             // and a value with no comma is returned as it is.
             if (version.Contains(","))
@@ -117,12 +117,12 @@ namespace DriverDistributor.Common.Services
 
             // Only the first Manufacturer entry is used; its key, without quotes and spaces, names
             // the manufacturer and prefixes the model section.
-            string manufacturerSection = ini["Manufacturer"].FirstOrDefault().KeyName;
+            string manufacturerSection = ini[INFSectionManufacturer].FirstOrDefault().KeyName;
             manufacturerSection = manufacturerSection.Trim('"', ' ').Trim();
 
             // The last comma-separated part of the Manufacturer value is the decoration, so
             // "Mfr,NTamd64" gives the section "Mfr.NTamd64".
-            string manufacturerModelSections = ini["Manufacturer"].FirstOrDefault().Value.Split(',').LastOrDefault().Trim();
+            string manufacturerModelSections = ini[INFSectionManufacturer].FirstOrDefault().Value.Split(',').LastOrDefault().Trim();
 
             string modelSection = manufacturerSection + "." + manufacturerModelSections;
             foreach (var model in ini[modelSection])
@@ -143,7 +143,7 @@ namespace DriverDistributor.Common.Services
                     // The install section is the first comma-separated part of the model value,
                     // and its DataFile key gives the model's data file.
                     var modelInstallSection = model.Value.Split(',').FirstOrDefault();
-                    var modelDataFile = ini[modelInstallSection]["DataFile"];
+                    var modelDataFile = ini[modelInstallSection][DataFileKey];
                     models.Add(new DriverModelInfo(modelName, modelDataFile));
                 }
             }
@@ -375,7 +375,7 @@ namespace DriverDistributor.Common.Services
         {
             // The installer tool matching the platform, chosen in the constructor, lists the
             // installed printers.
-            KmToolsFunctions KmTools = new KmToolsFunctions(_kmInstLocation, "KmInst");
+            KmToolsFunctions kmTools = new KmToolsFunctions(_kmInstLocation, "KmInst");
 
             try
             {
@@ -384,7 +384,7 @@ namespace DriverDistributor.Common.Services
                 string options = @"ENUMDEVICES -i """" -c ""Printer""";
                 string[] outWords = new string[0];
 
-                KmTools.ProcessCommand(options, ref outWords);
+                kmTools.ProcessCommand(options, ref outWords);
 
                 // Only the first comma-separated field of each output line is kept as the model
                 // name.
@@ -399,7 +399,7 @@ namespace DriverDistributor.Common.Services
             }
             finally
             {
-                KmTools.Clean();
+                kmTools.Clean();
             }
             // On failure an empty list is handed back, so callers see no installed printers.
             return Task.FromResult(Enumerable.Empty<string>());

@@ -34,7 +34,7 @@ namespace DriverDistributor.Common.Services
         bool Enable(string deviceName, string pluginLocation);
 
         /// <summary>
-        /// Changes spool mode to PostScript Passthrough
+        /// Enables China Red in the printer driver data
         /// </summary>
         /// <param name="sPrinterName">The name of the printer</param>
         /// <returns>True if successful, false if an issue was encountered</returns>

@@ -73,22 +73,22 @@ namespace DriverDistributor.Common.Services
 
         public string GetEULALanguageCode(CultureInfo cultureInfo)
         {
-            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
-            return this._languageDictForEULA[pocetLanguageCode];
+            var languageCode = GetTwoLanguageCode(cultureInfo);
+            return this._languageDictForEULA[languageCode];
         }
 
         public string GetLOT4LanguageCode(CultureInfo cultureInfo)
         {
-            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
+            var languageCode = GetTwoLanguageCode(cultureInfo);
             // Same lookup rule as the EULA code: every key GetTwoLanguageCode can return must be
             // present here, or the indexer throws.
-            return this._languageDictForLOT4[pocetLanguageCode];
+            return this._languageDictForLOT4[languageCode];
         }
 
         public int GetLocaleID(CultureInfo cultureInfo)
         {
-            var pocetLanguageCode = GetTwoLanguageCode(cultureInfo);
-            var dictLocalID = new Dictionary<string, int>()
+            var languageCode = GetTwoLanguageCode(cultureInfo);
+            var dictLocaleID = new Dictionary<string, int>()
             {
                 { "ar", 1 },
                 { "ca", 3 },
@@ -117,13 +117,13 @@ namespace DriverDistributor.Common.Services
                 { "tr", 31 },
             };
             // Unknown codes fall through to the English ID rather than throwing.
-            if (dictLocalID.TryGetValue(pocetLanguageCode, out int localeID))
+            if (dictLocaleID.TryGetValue(languageCode, out int localeID))
             {
                 return localeID;
             }
             else
             {
-                return dictLocalID["en"];//English is defalut!
+                return dictLocaleID["en"];//English is defalut!
             }
         }
 
@@ -133,7 +133,7 @@ namespace DriverDistributor.Common.Services
 
         // LSB to MSB
         // Primary Language
-        private Dictionary<string, string> _kconInstLanguageCodeDict = new Dictionary<string, string>()
+        private Dictionary<string, string> _kcInstLanguageCodeDict = new Dictionary<string, string>()
         {
             { "ar", "0001" },
             { "ca", "0003" },
@@ -172,14 +172,14 @@ namespace DriverDistributor.Common.Services
         /// </summary>
         public bool CheckKCInstLanguageCode(string languageCode)
         {
-            return this._kconInstLanguageCodeDict.ContainsValue(languageCode);
+            return this._kcInstLanguageCodeDict.ContainsValue(languageCode);
         }
 
         public string GetTwoLanguageCode(string kcInstLangCode)
         {
             // Reverse lookup by value; an unknown code yields the default pair, so the returned
             // key is null.
-            return this._kconInstLanguageCodeDict.FirstOrDefault(x => x.Value == kcInstLangCode).Key;
+            return this._kcInstLanguageCodeDict.FirstOrDefault(x => x.Value == kcInstLangCode).Key;
         }
 
         #endregion
@@ -193,7 +193,7 @@ namespace DriverDistributor.Common.Services
         public string GetKCInstLanguageCode(CultureInfo cultureInfo)
         {
             string languageCode = "en";
-            if (this._kconInstLanguageCodeDict.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
+            if (this._kcInstLanguageCodeDict.ContainsKey(cultureInfo.TwoLetterISOLanguageName))
             {
                 if (cultureInfo.TwoLetterISOLanguageName == "pt")
                 {
@@ -229,7 +229,7 @@ namespace DriverDistributor.Common.Services
                 languageCode = "en";
             }
 
-            return this._kconInstLanguageCodeDict[languageCode];
+            return this._kcInstLanguageCodeDict[languageCode];
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace DriverDistributor.Common.Services
         /// </summary>
         public string GetKCInstLanguageCodeFromTwoLetterCode(string twoLetterCode)
         {
-            return this._kconInstLanguageCodeDict[twoLetterCode];
+            return this._kcInstLanguageCodeDict[twoLetterCode];
         }
 
         /// <summary>
@@ -303,22 +303,22 @@ namespace DriverDistributor.Common.Services
 
             // This is local time, not UTC, but GetUtcOffset only uses it to choose the offset that
             // applies at that moment.
-            var UTCTime = DateTime.Now;
+            var now = DateTime.Now;
             var timeZone = TimeZone.CurrentTimeZone;
-            var MST7MDTArray = new string[] { "Austria", "Belgium", "Bulgaria", "Cyprus", "Czech Republic", "Denmark", "Estonia", "Finland", "France", "Germany", "Greece", "Hungary", "Ireland", "Italy", "Latvia", "Lithuania", "Luxembourg", "Malta", "Netherlands", "Poland", "Romania", "Slovakia", "Slovenia", "Spain", "Sweden", "United Kingdom" };
+            var europeanRegions = new string[] { "Austria", "Belgium", "Bulgaria", "Cyprus", "Czech Republic", "Denmark", "Estonia", "Finland", "France", "Germany", "Greece", "Hungary", "Ireland", "Italy", "Latvia", "Lithuania", "Luxembourg", "Malta", "Netherlands", "Poland", "Romania", "Slovakia", "Slovenia", "Spain", "Sweden", "United Kingdom" };
             var ChST = new string[] { "Guam", "Northern Mariana Islands" };
             var AST = new string[] { "Puerto Rico", "Virgin Islands" };
-            var MST7MDT = new string[] { "00:00:00", "01:00:00", "02:00:00" };
-            var AST4ADT3Array = new string[] { "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00", "-09:00:00", "-10:00:00" };
-            var AEST = new string[] { "08:00:00", "09:00:00", "10:00:00" };
-            var NZST = new string[] { "-03:00:00", "-04:00:00", "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00" };
+            var europeanOffsets = new string[] { "00:00:00", "01:00:00", "02:00:00" };
+            var unitedStatesOffsets = new string[] { "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00", "-09:00:00", "-10:00:00" };
+            var australiaOffsets = new string[] { "08:00:00", "09:00:00", "10:00:00" };
+            var canadaOffsets = new string[] { "-03:00:00", "-04:00:00", "-05:00:00", "-06:00:00", "-07:00:00", "-08:00:00" };
 
             // Offsets are compared as TimeSpan.ToString() text, for example one hour east gives
             // "01:00:00" and five hours west gives "-05:00:00", so each entry must use that exact
             // format.
-            if (MST7MDTArray.Contains(region?.EnglishName))
+            if (europeanRegions.Contains(region?.EnglishName))
             {
-                if (MST7MDT.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                if (europeanOffsets.Contains(timeZone.GetUtcOffset(now).ToString()))
                 {
                     return true;
                 }
@@ -326,7 +326,7 @@ namespace DriverDistributor.Common.Services
 
             if (region?.EnglishName == "United States")
             {
-                if (AST4ADT3Array.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                if (unitedStatesOffsets.Contains(timeZone.GetUtcOffset(now).ToString()))
                 {
                     return true;
                 }
@@ -334,7 +334,7 @@ namespace DriverDistributor.Common.Services
 
             if (ChST.Contains(region?.EnglishName))
             {
-                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("10:00:00"))
+                if (timeZone.GetUtcOffset(now).ToString().Equals("10:00:00"))
                 {
                     return true;
                 }
@@ -342,7 +342,7 @@ namespace DriverDistributor.Common.Services
 
             if (AST.Contains(region?.EnglishName))
             {
-                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("-04:00:00"))
+                if (timeZone.GetUtcOffset(now).ToString().Equals("-04:00:00"))
                 {
                     return true;
                 }
@@ -350,7 +350,7 @@ namespace DriverDistributor.Common.Services
 
             if (region?.EnglishName == "Australia")
             {
-                if (AEST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+                if (australiaOffsets.Contains(timeZone.GetUtcOffset(now).ToString()))
                 {
                     return true;
                 }
@@ -358,13 +358,13 @@ namespace DriverDistributor.Common.Services
 
             if (region?.EnglishName == "New Zealand")
             {
-                if (timeZone.GetUtcOffset(UTCTime).ToString().Equals("12:00:00"))
+                if (timeZone.GetUtcOffset(now).ToString().Equals("12:00:00"))
                 {
                     return true;
                 }
             }
 
-            if (region?.EnglishName == "Canada" && NZST.Contains(timeZone.GetUtcOffset(UTCTime).ToString()))
+            if (region?.EnglishName == "Canada" && canadaOffsets.Contains(timeZone.GetUtcOffset(now).ToString()))
             {
                 return true;
             }

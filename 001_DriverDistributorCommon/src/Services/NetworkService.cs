@@ -12,6 +12,11 @@ namespace DriverDistributor.Common.Services
 {
     public static class NetworkService
     {
+        /// <summary>
+        /// Key under which the proxy login is read, saved and deleted in the Windows Credential
+        /// Manager.
+        /// </summary>
+        private const string CredentialsTarget = "DriverDistributor";
 
         /// <summary>
         /// Shared by every request; it never has a proxy with credentials, so it is the fallback
@@ -113,9 +118,7 @@ namespace DriverDistributor.Common.Services
             // Remove old credentials because they were not valid
             try
             {
-                // Same target name AskUserForProxyCredentials reads and writes; the two must stay
-                // equal.
-                CredentialManager.DeleteCredential("DriverDistributor");
+                CredentialManager.DeleteCredential(CredentialsTarget);
             }
             catch
             {
@@ -150,11 +153,8 @@ namespace DriverDistributor.Common.Services
         /// <returns></returns>
         private static async Task<Credential> AskUserForProxyCredentials()
         {
-            // Key under which the proxy login is read and saved in the Windows Credential Manager.
-            const string credentialsTarget = "DriverDistributor";
-
             Log.Information("Asking for proxy credentials");
-            var systemCredentials = CredentialManager.ReadCredential(credentialsTarget);
+            var systemCredentials = CredentialManager.ReadCredential(CredentialsTarget);
 
             if (systemCredentials != null)
                 return systemCredentials;
@@ -179,14 +179,14 @@ namespace DriverDistributor.Common.Services
                     // Saved only when the user ticked the save option in the prompt; otherwise the
                     // login lasts for this process only.
                     if (result.CredentialSaved == CredentialSaveOption.Selected)
-                        CredentialManager.WriteCredential(credentialsTarget, result.UserName, result.Password, CredentialPersistence.LocalMachine);
+                        CredentialManager.WriteCredential(CredentialsTarget, result.UserName, result.Password, CredentialPersistence.LocalMachine);
 
                     Log.Information("Proxy credentials set successfully");
                     // Wrapped in a Credential so callers get the same type whether it came from
                     // the store or the prompt.
                     return new Credential(
                         CredentialType.Generic,
-                        credentialsTarget,
+                        CredentialsTarget,
                         result.UserName,
                         result.Password,
                         "");

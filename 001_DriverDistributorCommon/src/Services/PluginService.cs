@@ -18,7 +18,7 @@ namespace DriverDistributor.Common.Services
     {
         private readonly ILocalizationService _localizationService;
         private readonly SystemUtility _systemUtility;
-        private string PostInstCore;
+        private string _postInstCoreLocation;
 
         public PluginService(ILocalizationService localizationService, SystemUtility systemUtility)
         {
@@ -31,15 +31,15 @@ namespace DriverDistributor.Common.Services
             // over the ARM one.
             if (_systemUtility.Is64Bit)
             {
-                PostInstCore = Path.Combine(runningPath, "Utils", "PostInstCore64.exe");
+                _postInstCoreLocation = Path.Combine(runningPath, "Utils", "PostInstCore64.exe");
             }
             else if (_systemUtility.IsArm)
             {
-                PostInstCore = Path.Combine(runningPath, "Utils", "PostInstCoreARM.exe");
+                _postInstCoreLocation = Path.Combine(runningPath, "Utils", "PostInstCoreARM.exe");
             }
             else
             {
-                PostInstCore = Path.Combine(runningPath, "Utils", "PostInstCore32.exe");
+                _postInstCoreLocation = Path.Combine(runningPath, "Utils", "PostInstCore32.exe");
             }
         }
 
@@ -61,7 +61,7 @@ namespace DriverDistributor.Common.Services
                 throw new FileNotFoundException();
             }
             var pluginDataList = new List<Plugin>();
-            var pluginList = new List<string>();
+            var pluginSections = new List<string>();
 
             // Setup files may repeat keys and sections and hold malformed lines, so the parser is
             // made lenient rather than failing.
@@ -86,11 +86,11 @@ namespace DriverDistributor.Common.Services
             {
                 if (section.SectionName.StartsWith("Plugin"))
                 {
-                    pluginList.Add(section.SectionName);
+                    pluginSections.Add(section.SectionName);
                 }
             }
 
-            string usePluginList = "";
+            string pluginSection = "";
             string languageCode = "";
 
             if (printer.Name.Contains("(J)"))
@@ -99,7 +99,7 @@ namespace DriverDistributor.Common.Services
                 {
                     // FirstOrDefault().ToString() throws a NullReferenceException when no section
                     // of the required shape exists.
-                    usePluginList = pluginList.Where(c => c.Split('.').Length == 1).FirstOrDefault().ToString();
+                    pluginSection = pluginSections.Where(c => c.Split('.').Length == 1).FirstOrDefault().ToString();
                     languageCode = _localizationService.GetTwoLanguageCode("0011");
                 }
                 else
@@ -107,18 +107,18 @@ namespace DriverDistributor.Common.Services
                     // Takes the first language-suffixed section whose suffix is a known installer
                     // code, for example "Plugin.0011", and uses that suffix to pick the string
                     // language.
-                    usePluginList = pluginList.Where(c => c.Split('.').Length > 1).Where(c => CheckKCInstLanguageCode(c)).FirstOrDefault().ToString();
-                    languageCode = _localizationService.GetTwoLanguageCode(usePluginList.Split('.')[1]);
+                    pluginSection = pluginSections.Where(c => c.Split('.').Length > 1).Where(c => CheckKCInstLanguageCode(c)).FirstOrDefault().ToString();
+                    languageCode = _localizationService.GetTwoLanguageCode(pluginSection.Split('.')[1]);
                 }
             }
             else
             {
-                usePluginList = pluginList.Where(c => c.Split('.').Length == 1).FirstOrDefault().ToString();
+                pluginSection = pluginSections.Where(c => c.Split('.').Length == 1).FirstOrDefault().ToString();
                 languageCode = _localizationService.GetTwoLanguageCode("0009");
             }
 
-            var pluignDataList = GetPluginData(datData, mergedStrData, usePluginList, languageCode, Path.GetDirectoryName(datFileLocation));
-            foreach (var pluginData in pluignDataList)
+            var sectionPluginDataList = GetPluginData(datData, mergedStrData, pluginSection, languageCode, Path.GetDirectoryName(datFileLocation));
+            foreach (var pluginData in sectionPluginDataList)
             {
                 // Models are exact, trimmed names from the comma list, so the printer name must
                 // match one entry exactly.
@@ -148,13 +148,13 @@ namespace DriverDistributor.Common.Services
             return retList;
         }
 
-        public List<Plugin> GetPluginData(IniData datFile, IniData instStrFile, string pluginList, string sectionLanguageCode, string directoryName)
+        public List<Plugin> GetPluginData(IniData datFile, IniData instStrFile, string pluginSection, string sectionLanguageCode, string directoryName)
         {
             var pluginDataList = new List<Plugin>();
             // PlugName, PlugDesc, PlugFile and PlugModel keys are numbered from 1 to PluginCount
             // inclusive; a missing one throws.
-            var pluginCount = int.Parse(datFile.Sections[pluginList].GetKeyData("PluginCount").Value);
-            var pluginCountARM = datFile.Sections[pluginList].GetKeyData("PluginCountARM");
+            var pluginCount = int.Parse(datFile.Sections[pluginSection].GetKeyData("PluginCount").Value);
+            var pluginCountARM = datFile.Sections[pluginSection].GetKeyData("PluginCountARM");
             // A missing PluginCountARM, or a value of 0, means no arm64 folder is searched.
             var hasArm = pluginCountARM != null ? int.Parse(pluginCountARM.Value) != 0 : false;
             // String sections are named by hex code, for example "en" gives "Strings.u.0009".
@@ -162,20 +162,20 @@ namespace DriverDistributor.Common.Services
 
             for (int i = 1; i <= pluginCount; i++)
             {
-                var nameKey = datFile.Sections[pluginList].GetKeyData($"PlugName{i}").Value.Replace("%", "");
-                var descriptionKey = datFile.Sections[pluginList].GetKeyData($"PlugDesc{i}").Value.Replace("%", "");
+                var nameKey = datFile.Sections[pluginSection].GetKeyData($"PlugName{i}").Value.Replace("%", "");
+                var descriptionKey = datFile.Sections[pluginSection].GetKeyData($"PlugDesc{i}").Value.Replace("%", "");
                 Plugin pluginData = new Plugin()
                 {
                     Name = instStrFile.Sections[sectionName].GetKeyData(nameKey).Value.Replace("\"", ""),
                     Description = instStrFile.Sections[sectionName].GetKeyData(descriptionKey).Value.Replace("\"", ""),
-                    Parameter = datFile.Sections[pluginList].GetKeyData($"PlugParam{i}") == null ? "" : datFile.Sections[pluginList].GetKeyData($"PlugParam{i}").Value,
+                    Parameter = datFile.Sections[pluginSection].GetKeyData($"PlugParam{i}") == null ? "" : datFile.Sections[pluginSection].GetKeyData($"PlugParam{i}").Value,
                     LanguageCode = sectionLanguageCode,
                     File = GetCorrectRelativePath(directoryName
-                                                  , datFile.Sections[pluginList].GetKeyData("SourcePath").Value
+                                                  , datFile.Sections[pluginSection].GetKeyData("SourcePath").Value
                                                   , hasArm
-                                                  , datFile.Sections[pluginList].GetKeyData($"PlugFile{i}").Value
+                                                  , datFile.Sections[pluginSection].GetKeyData($"PlugFile{i}").Value
                                                   ),
-                    Models = datFile.Sections[pluginList].GetKeyData($"PlugModel{i}").Value.Split(',').Select(c => c.Trim()).ToList()
+                    Models = datFile.Sections[pluginSection].GetKeyData($"PlugModel{i}").Value.Split(',').Select(c => c.Trim()).ToList()
                 };
                 // Plug-ins whose file is not found in any candidate folder are dropped.
                 if (pluginData.File.Count != 0)
@@ -252,12 +252,12 @@ namespace DriverDistributor.Common.Services
             }
 
             // A unique instance name lets parallel calls use the helper without clashing.
-            var km = new KmToolsFunctions(PostInstCore, $"PostInstCore32-{Guid.NewGuid().ToString()}");
+            var km = new KmToolsFunctions(_postInstCoreLocation, $"PostInstCore32-{Guid.NewGuid()}");
             try
             {
                 var command = "PLUGINS -ENABLE -p \"" + deviceName + "\" -dll \"" + pluginLocation + "\"";
                 string errorMessage = "";
-                var i = km.ProcessCommand(command, ref errorMessage);
+                var result = km.ProcessCommand(command, ref errorMessage);
 
                 // In OPS we can get empty string after last stdout 
                 string enablePluginErrNum = errorMessage.Split(' ')[1];
@@ -265,15 +265,15 @@ namespace DriverDistributor.Common.Services
                 // int.Parse of that would throw.
                 if (enablePluginErrNum.Trim('"').All(char.IsDigit) && !String.IsNullOrEmpty(enablePluginErrNum.Trim('"')))
                 {
-                    i = int.Parse(enablePluginErrNum.Trim('"'));
+                    result = int.Parse(enablePluginErrNum.Trim('"'));
                 }
                 else
                 {
-                    i = int.Parse(errorMessage.Split(' ')[0]);
+                    result = int.Parse(errorMessage.Split(' ')[0]);
                 }
 
                 // A result of 1 counts as success, as well as 0.
-                return i == 0 || i == 1;
+                return result == 0 || result == 1;
             }
             catch (Exception)
             {
@@ -305,10 +305,10 @@ namespace DriverDistributor.Common.Services
         public const int PRINTER_ALL_ACCESS = (STANDARD_RIGHTS_REQUIRED | PRINTER_ACCESS_ADMINISTER | PRINTER_ACCESS_USE);
 
         [DllImport("winspool.drv", EntryPoint = "SetPrinterDataEx", SetLastError = true, CharSet = CharSet.Auto)]
-        private static extern uint SetPrinterDataEx(IntPtr p0, string p1, string p2, uint p3, byte[] p4, uint p5);
+        private static extern uint SetPrinterDataEx(IntPtr hPrinter, string pKeyName, string pValueName, uint type, byte[] pData, uint cbData);
 
         [DllImport("winspool.drv", EntryPoint = "OpenPrinter", SetLastError = true, CharSet = CharSet.Auto)]
-        private static extern int OpenPrinter(string p0, out IntPtr p1, ref PRINTER_DEFAULTS p2);
+        private static extern int OpenPrinter(string pPrinterName, out IntPtr phPrinter, ref PRINTER_DEFAULTS pDefault);
 
         /// <summary>
         /// Enables China Red in the printer driver data.
@@ -321,13 +321,13 @@ namespace DriverDistributor.Common.Services
                 bool grantAccess = false;
                 IntPtr hPrinter = new IntPtr();
                 PRINTER_DEFAULTS defaults = new PRINTER_DEFAULTS();
-                int i = 0;
+                int openResult = 0;
                 defaults.DesiredAccess = PRINTER_ALL_ACCESS;
-                i = OpenPrinter(sPrinterName, out hPrinter, ref defaults);
+                openResult = OpenPrinter(sPrinterName, out hPrinter, ref defaults);
 
                 // Bitwise OR evaluates both checks; either an OpenPrinter failure or a null handle
                 // means failure.
-                if ((i == 0) | (hPrinter == IntPtr.Zero))
+                if ((openResult == 0) | (hPrinter == IntPtr.Zero))
                 {
                     // Error 5 is ERROR_ACCESS_DENIED. SetLastError is false on this import, so
                     // this reads the thread's last error without marshalling.
@@ -344,7 +344,7 @@ namespace DriverDistributor.Common.Services
                 }
                 // The result reflects only whether the printer opened, not whether the write
                 // succeeded, so callers must also check errorMessage.
-                grantAccess = Convert.ToBoolean(i);
+                grantAccess = Convert.ToBoolean(openResult);
                 if (hPrinter != IntPtr.Zero)
                     ClosePrinter(hPrinter);
                 return grantAccess;

@@ -90,8 +90,8 @@ namespace DriverDistributor.Common.Services
 
         public IList<PortInfo> GetInstalledPorts()
         {
-            ManagementObjectSearcher mo = new ManagementObjectSearcher("SELECT * FROM Win32_TCPIPPrinterPort");
-            var o = mo.Get();
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_TCPIPPrinterPort");
+            var results = searcher.Get();
             var ports = new List<PortInfo>();
             // The job-control port is not a TCP/IP port, so it comes from EnumPorts and is added
             // ahead of the WMI results.
@@ -100,7 +100,7 @@ namespace DriverDistributor.Common.Services
             {
                 ports.Add(kcoPort);
             }
-            foreach (var port in o)
+            foreach (var port in results)
             {
                 ports.Add(new PortInfo
                 {
@@ -110,11 +110,11 @@ namespace DriverDistributor.Common.Services
                     PortNumber = Convert.ToInt32(port.Properties["PortNumber"].Value),
                     QueueName = (string)port.Properties["Queue"].Value,
                     IsByteCounting = port.Properties["ByteCount"].Value != null ? (bool)port.Properties["ByteCount"].Value : false,
-                    IsProtocolRAW = Convert.ToInt32(port.Properties["Protocol"].Value) == 1 ? true : false,
+                    IsProtocolRAW = Convert.ToInt32(port.Properties["Protocol"].Value) == 1,
                 });
             }
-            o.Dispose();
-            mo.Dispose();
+            results.Dispose();
+            searcher.Dispose();
             // Sorted by port name so the job-control port is not always first.
             return ports.OrderBy(c => c.PortName).ToList();
         }

@@ -31,7 +31,7 @@ namespace DriverDistributor.Common.Services
         private const string KEYDATA_PRFNAME = "ProfName";
         private const string KEYDATA_PRFDESC = "ProfDesc";
         private const string KEYDATA_PRFMODEL = "ProfModel";
-        private const string KEYDATA_PRFTNTMODEL = "ProfNotModel";
+        private const string KEYDATA_PRFNOTMODEL = "ProfNotModel";
 
         private const string STRINGS_FG = "Strings.u.0009";
         private const string STRINGS_JP = "Strings.u.0011";
@@ -60,9 +60,9 @@ namespace DriverDistributor.Common.Services
         {
             // Takes the first KcInst32.dat found anywhere below Utility\PostInst. When there is
             // none the result is null, and the overload below then throws FileNotFoundException.
-            var currDriver = Directory.GetFiles(Path.Combine(driver.ActualLocation, "Utility", "PostInst"), "KcInst32.dat", SearchOption.AllDirectories).FirstOrDefault();
+            var setupFile = Directory.GetFiles(Path.Combine(driver.ActualLocation, "Utility", "PostInst"), "KcInst32.dat", SearchOption.AllDirectories).FirstOrDefault();
 
-            return ListProfiles(currDriver, printerName);
+            return ListProfiles(setupFile, printerName);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace DriverDistributor.Common.Services
                         string profDesc = data[profilesSection][KEYDATA_PRFDESC + iteration];
 
                         string profModel = data[profilesSection][KEYDATA_PRFMODEL + iteration];
-                        string profNotModel = data[profilesSection][KEYDATA_PRFTNTMODEL + iteration];
+                        string profNotModel = data[profilesSection][KEYDATA_PRFNOTMODEL + iteration];
 
                         if (string.IsNullOrEmpty(profName) || string.IsNullOrEmpty(profDesc)) { break; }
 
@@ -205,7 +205,7 @@ namespace DriverDistributor.Common.Services
             }
 
             // Unlike ImportProfile, every call uses the fixed name "KmTools".
-            KmToolsFunctions kmToolsClass = new KmToolsFunctions(KmToolsLocation, "KmTools");
+            KmToolsFunctions kmTools = new KmToolsFunctions(KmToolsLocation, "KmTools");
 
             try
             {
@@ -216,7 +216,7 @@ namespace DriverDistributor.Common.Services
 
                 // Each output line is taken as one profile name. The exit code is only logged, and
                 // an empty output yields no profiles.
-                int exit = kmToolsClass.ProcessCommand(cmd, ref output);
+                int exit = kmTools.ProcessCommand(cmd, ref output);
 
                 Log.Information("Listing Profiles: Command: {Command} ===== Returns: {Response} ===== ExitCode: {ExitCode}", cmd, output, exit);
                
@@ -249,7 +249,7 @@ namespace DriverDistributor.Common.Services
             finally
             {
                 // Runs on every path, including cancellation and errors.
-                kmToolsClass.Clean();
+                kmTools.Clean();
             }
         }
 
@@ -262,7 +262,7 @@ namespace DriverDistributor.Common.Services
         public bool ImportProfile(Profile profile, string printerName)
         {
             // Each call gets its own GUID-suffixed name.
-            KmToolsFunctions kmToolsClass = new KmToolsFunctions(KmToolsLocation, $"KmTools-{Guid.NewGuid()}");
+            KmToolsFunctions kmTools = new KmToolsFunctions(KmToolsLocation, $"KmTools-{Guid.NewGuid()}");
 
             try
             {
@@ -271,7 +271,7 @@ namespace DriverDistributor.Common.Services
                 var cmd = "PROFILE" + " -IMPORT" + " -p \"" + printerName + "\"" + " -kxpfile \"" + profile.FileLocation + "\" -profile \"" + profile.Name + "\"";
 
                 var response = string.Empty;
-                int exit = kmToolsClass.ProcessCommand(cmd, ref response);
+                int exit = kmTools.ProcessCommand(cmd, ref response);
 
                 Log.Information("Setting Profile: Command: {Command} ===== Returns: {Response} ===== ExitCode: {ExitCode}", cmd, response, exit);
 
@@ -299,10 +299,10 @@ namespace DriverDistributor.Common.Services
                     Log.Information("Profile ID: {profileId}", profileId);
                     Log.Information("Previous String Identifier: {prevStringIdentifier}", prevStringIdentifier);
 
-                    var profName = GetStringFile(stringFile, profileId, prevStringIdentifier);
+                    var profName = GetOtherLanguageString(stringFile, profileId, prevStringIdentifier);
                     // ProfFile gives the localized KXP file name. The file keeps the directory of
                     // profile.FileLocation.
-                    var profFile = GetStringFile(stringFile, "ProfFile", prevStringIdentifier);
+                    var profFile = GetOtherLanguageString(stringFile, "ProfFile", prevStringIdentifier);
 
                     if (profFile == null || profName == null) { return success; }
 
@@ -311,7 +311,7 @@ namespace DriverDistributor.Common.Services
                     cmd = "PROFILE" + " -IMPORT" + " -p \"" + printerName + "\"" + " -kxpfile \"" + profFile + "\" -profile \"" + profName + "\"";
 
                     response = string.Empty;
-                    exit = kmToolsClass.ProcessCommand(cmd, ref response);
+                    exit = kmTools.ProcessCommand(cmd, ref response);
 
                     Log.Information("Setting Profile: Command: {Command} ===== Returns: {Response} ===== ExitCode: {ExitCode}", cmd, response, exit);
 
@@ -329,7 +329,7 @@ namespace DriverDistributor.Common.Services
             finally
             {
                 // Also runs after the early returns.
-                kmToolsClass.Clean();
+                kmTools.Clean();
             }
         }
 
@@ -337,9 +337,9 @@ namespace DriverDistributor.Common.Services
         /// Returns Strings.u.0011 for any input other than Strings.u.0011, including sections that
         /// hold no strings, and Strings.u.0009 otherwise.
         /// </summary>
-        private static string SetLocalizedStrings(ref string localizedStrings)
+        private static string GetOtherStringsSection(string stringsSection)
         {
-            if (localizedStrings != STRINGS_JP)
+            if (stringsSection != STRINGS_JP)
             {
                 return STRINGS_JP;
             }
@@ -383,9 +383,9 @@ namespace DriverDistributor.Common.Services
             return (profileId, prevStringIdentifier);
         }
 
-        private string GetStringFile(string stringLocation, string keyName, string stringSection)
+        private string GetOtherLanguageString(string stringLocation, string keyName, string stringSection)
         {
-            var localizedSection = SetLocalizedStrings(ref stringSection);
+            var localizedSection = GetOtherStringsSection(stringSection);
 
             // "%ProfName1%" becomes "ProfName1".
             keyName = keyName.Trim('%');

@@ -38,38 +38,38 @@ namespace DriverDistributor.Common.Services
                     // Settings of DELETE tasks are left untouched on both save and load.
                     if (driverTask.Type != DriverAction.DELETE)
                     {
-                        var settingsTask = driverTask.Settings;
+                        var settings = driverTask.Settings;
 
-                        if (settingsTask?.KNMIntegration?.Password != null)
+                        if (settings?.KNMIntegration?.Password != null)
                         {
                             // These six fields mirror those in LoadDriverTaskFile, so a new
                             // password field has to be added to both.
-                            settingsTask.KNMIntegration.Password = _aesGcmEncryptionService.EncryptionCheck(settingsTask.KNMIntegration.Password);
+                            settings.KNMIntegration.Password = _aesGcmEncryptionService.EncryptionCheck(settings.KNMIntegration.Password);
                         }
 
-                        if (settingsTask?.LockSettingInfo?.LockSettingPassword != null)
+                        if (settings?.LockSettingInfo?.LockSettingPassword != null)
                         {
-                            settingsTask.LockSettingInfo.LockSettingPassword = _aesGcmEncryptionService.EncryptionCheck(settingsTask.LockSettingInfo.LockSettingPassword);
+                            settings.LockSettingInfo.LockSettingPassword = _aesGcmEncryptionService.EncryptionCheck(settings.LockSettingInfo.LockSettingPassword);
                         }
 
-                        if (settingsTask?.JobStorageInfo?.SpecificPassword != null)
+                        if (settings?.JobStorageInfo?.SpecificPassword != null)
                         {
-                            settingsTask.JobStorageInfo.SpecificPassword = _aesGcmEncryptionService.EncryptionCheck(settingsTask.JobStorageInfo.SpecificPassword);
+                            settings.JobStorageInfo.SpecificPassword = _aesGcmEncryptionService.EncryptionCheck(settings.JobStorageInfo.SpecificPassword);
                         }
 
-                        if (settingsTask?.JobStorageInfo?.BoxSpecificPassword != null)
+                        if (settings?.JobStorageInfo?.BoxSpecificPassword != null)
                         {
-                            settingsTask.JobStorageInfo.BoxSpecificPassword = _aesGcmEncryptionService.EncryptionCheck(settingsTask.JobStorageInfo.BoxSpecificPassword);
+                            settings.JobStorageInfo.BoxSpecificPassword = _aesGcmEncryptionService.EncryptionCheck(settings.JobStorageInfo.BoxSpecificPassword);
                         }
 
-                        if (settingsTask?.UserLoginData?.SpecificNamePassword != null)
+                        if (settings?.UserLoginData?.SpecificNamePassword != null)
                         {
-                            settingsTask.UserLoginData.SpecificNamePassword = _aesGcmEncryptionService.EncryptionCheck(settingsTask.UserLoginData.SpecificNamePassword);
+                            settings.UserLoginData.SpecificNamePassword = _aesGcmEncryptionService.EncryptionCheck(settings.UserLoginData.SpecificNamePassword);
                         }
 
-                        if (settingsTask?.PasswordProtectSetting?.ProtectAdminSettingsPassword != null)
+                        if (settings?.PasswordProtectSetting?.ProtectAdminSettingsPassword != null)
                         {
-                            settingsTask.PasswordProtectSetting.ProtectAdminSettingsPassword = _aesGcmEncryptionService.EncryptionCheck(settingsTask.PasswordProtectSetting.ProtectAdminSettingsPassword);
+                            settings.PasswordProtectSetting.ProtectAdminSettingsPassword = _aesGcmEncryptionService.EncryptionCheck(settings.PasswordProtectSetting.ProtectAdminSettingsPassword);
                         }
                     }
                 }
@@ -135,36 +135,36 @@ namespace DriverDistributor.Common.Services
                             if (driverTask.Type != DriverAction.DELETE)
                             {
 
-                                var settingsTask = driverTask.Settings;
+                                var settings = driverTask.Settings;
 
-                                if (settingsTask?.KNMIntegration?.Password != null)
+                                if (settings?.KNMIntegration?.Password != null)
                                 {
-                                    settingsTask.KNMIntegration.Password = _aesGcmEncryptionService.DecryptionCheck(settingsTask.KNMIntegration.Password);
+                                    settings.KNMIntegration.Password = _aesGcmEncryptionService.DecryptionCheck(settings.KNMIntegration.Password);
                                 }
 
-                                if (settingsTask?.LockSettingInfo?.LockSettingPassword != null)
+                                if (settings?.LockSettingInfo?.LockSettingPassword != null)
                                 {
-                                    settingsTask.LockSettingInfo.LockSettingPassword = _aesGcmEncryptionService.DecryptionCheck(settingsTask.LockSettingInfo.LockSettingPassword);
+                                    settings.LockSettingInfo.LockSettingPassword = _aesGcmEncryptionService.DecryptionCheck(settings.LockSettingInfo.LockSettingPassword);
                                 }
 
-                                if (settingsTask?.JobStorageInfo?.SpecificPassword != null)
+                                if (settings?.JobStorageInfo?.SpecificPassword != null)
                                 {
-                                    settingsTask.JobStorageInfo.SpecificPassword = _aesGcmEncryptionService.DecryptionCheck(settingsTask.JobStorageInfo.SpecificPassword);
+                                    settings.JobStorageInfo.SpecificPassword = _aesGcmEncryptionService.DecryptionCheck(settings.JobStorageInfo.SpecificPassword);
                                 }
 
-                                if (settingsTask?.JobStorageInfo?.BoxSpecificPassword != null)
+                                if (settings?.JobStorageInfo?.BoxSpecificPassword != null)
                                 {
-                                    settingsTask.JobStorageInfo.BoxSpecificPassword = _aesGcmEncryptionService.DecryptionCheck(settingsTask.JobStorageInfo.BoxSpecificPassword);
+                                    settings.JobStorageInfo.BoxSpecificPassword = _aesGcmEncryptionService.DecryptionCheck(settings.JobStorageInfo.BoxSpecificPassword);
                                 }
 
-                                if (settingsTask?.UserLoginData?.SpecificNamePassword != null)
+                                if (settings?.UserLoginData?.SpecificNamePassword != null)
                                 {
-                                    settingsTask.UserLoginData.SpecificNamePassword = _aesGcmEncryptionService.DecryptionCheck(settingsTask.UserLoginData.SpecificNamePassword);
+                                    settings.UserLoginData.SpecificNamePassword = _aesGcmEncryptionService.DecryptionCheck(settings.UserLoginData.SpecificNamePassword);
                                 }
 
-                                if (settingsTask?.PasswordProtectSetting?.ProtectAdminSettingsPassword != null)
+                                if (settings?.PasswordProtectSetting?.ProtectAdminSettingsPassword != null)
                                 {
-                                    settingsTask.PasswordProtectSetting.ProtectAdminSettingsPassword = _aesGcmEncryptionService.DecryptionCheck(settingsTask.PasswordProtectSetting.ProtectAdminSettingsPassword);
+                                    settings.PasswordProtectSetting.ProtectAdminSettingsPassword = _aesGcmEncryptionService.DecryptionCheck(settings.PasswordProtectSetting.ProtectAdminSettingsPassword);
                                 }
                             }
                         }
@@ -186,23 +186,18 @@ namespace DriverDistributor.Common.Services
         public DriverTaskHolder ParseJSON(string location)
         {
             var text = File.ReadAllText(location);
-            DriverTaskHolder driverTasks;
+            DriverTaskHolder driverTaskHolder;
 
             try
             {
-                driverTasks = JsonConvert.DeserializeObject<DriverTaskHolder>(text);
+                driverTaskHolder = JsonConvert.DeserializeObject<DriverTaskHolder>(text);
             }
             catch (Exception)
             {
                 return null;
             }
 
-            if (driverTasks == null)
-            {
-                return null;
-            } 
-
-            return driverTasks;
+            return driverTaskHolder;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace DriverDistributor.Common.Models.DriverSettings
         /// </summary>
         public string YesIdentifier { get; set; } = "Yes";
         public string TrueValue { get; set; } = "Yes";
-        public string FaseValue { get; set; } = "No";
+        public string FalseValue { get; set; } = "No";
 
 
         public BooleanSetting(SettingEnum id, string driverId) : base(id, driverId)

@@ -48,10 +48,10 @@ namespace DriverDistributor.Common.Services.DriverSettings
                     // For a line like "*InputSlot Tray1/Upper Tray: ...", the part before ':'
                     // gives optionId "Upper Tray", optionValue "Tray1" and descriptionId
                     // "InputSlot". With no "/Upper Tray", optionId is "Tray1".
-                    var splitted = line.Split(':');
-                    var optionId = splitted[0].Contains("/") ? splitted[0].Split('/').LastOrDefault() : splitted[0].Split(' ').LastOrDefault();
-                    var optionValue = string.Join("", splitted[0].Split('/')[0]).Split(' ').LastOrDefault();
-                    var descriptionId = string.Join("", splitted[0].Split('/')[0]).Split(' ').FirstOrDefault().Trim('*');
+                    var parts = line.Split(':');
+                    var optionId = parts[0].Contains("/") ? parts[0].Split('/').LastOrDefault() : parts[0].Split(' ').LastOrDefault();
+                    var optionValue = parts[0].Split('/')[0].Split(' ').LastOrDefault();
+                    var descriptionId = parts[0].Split('/')[0].Split(' ').FirstOrDefault().Trim('*');
 
                     // Reads the whole file again for every matched line.
                     setting.Value = (string)GetValue(setting.Id);
@@ -91,10 +91,10 @@ namespace DriverDistributor.Common.Services.DriverSettings
         {
             var setting = AllSettings.FirstOrDefault(c => c.Id.Equals(settingId));
 
-            var lines = File.ReadAllText(DriverFileLocation);
+            var text = File.ReadAllText(DriverFileLocation);
             // The value ends at a CRLF or LF, or at the end of the file.
             var pattern = @"\*" + setting.DefaultValueId + @":\s*(.+?)\r?(\n|$)";
-            var match = Regex.Match(lines, pattern);
+            var match = Regex.Match(text, pattern);
             if (match.Success && match.Groups.Count > 1)
             {
                 return match.Groups[1].Value;

@@ -35,7 +35,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
             new BooleanSetting(SettingEnum.KACT, "SupportKACT","SupportKACT", "KACT"),
 
-            new BooleanSetting(SettingEnum.RAM_DISK, "RAM_Disk","Default_RAM_Disk_Setting", "RAMDISK"){ TrueValue = "RAM Disk ON", FaseValue = "RAM Disk OFF"},
+            new BooleanSetting(SettingEnum.RAM_DISK, "RAM_Disk","Default_RAM_Disk_Setting", "RAMDISK"){ TrueValue = "RAM Disk ON", FalseValue = "RAM Disk OFF"},
 
             new ListSetting(SettingEnum.PDL_MODE, "PDL", "Default_PDL_ID", "PCL"),
                         
@@ -69,7 +69,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
                 var property = (JProperty)item;
                 // One XML element can feed more than one setting; "Paper_Size_PCL-XL" feeds both
                 // PRINT_SIZE and PAGE_SIZE.
-                foreach (var setting in AllSettings.Where(c => c.DriverId.Equals(property.Name)).Select(c=>c))
+                foreach (var setting in AllSettings.Where(c => c.DriverId.Equals(property.Name)))
                 {
                     if(setting == null) continue;
 
@@ -203,8 +203,8 @@ namespace DriverDistributor.Common.Services.DriverSettings
         public override bool SetValue(SettingEnum settingId, string fullDriverName, Version fullDriverVersion, object value)
         {
             var setting = AllSettings.FirstOrDefault(c => c.Id.Equals(settingId)); 
-            string DriverDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string SetKxLocation = Path.Combine(DriverDirectory, "Utils", "KmSetKX32.exe");
+            string driverDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string setKxLocation = Path.Combine(driverDirectory, "Utils", "KmSetKX32.exe");
 
             if (setting is BooleanSetting)
             {
@@ -233,8 +233,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
             }
             else if (settingId == SettingEnum.JOB_STORAGE_INFO)
             {
-                var jobStorageData = (JobStorageData)value;
-                argument = BuildArgumentForJobStorageInfo(fullDriverName, jobStorageData); 
+                argument = BuildArgumentForJobStorageInfo(fullDriverName, (JobStorageData)value);
             }
             else if (settingId == SettingEnum.PASSWORD_PROTECT)
             {
@@ -247,7 +246,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
                 if (fullDriverVersion != null && fullDriverVersion < new Version(8, 6))
                 {
                     Log.Warning("User Login configuration performed using alternative method.");
-                    SetKxLocation = Path.Combine(DriverDirectory, "Utils", "KmSetKX32_USER_OPT.exe");
+                    setKxLocation = Path.Combine(driverDirectory, "Utils", "KmSetKX32_USER_OPT.exe");
                 }
                 argument = BuildArgumentForUserLogin(fullDriverName, (UserLoginData)value);
             }
@@ -278,11 +277,11 @@ namespace DriverDistributor.Common.Services.DriverSettings
             }
 
 
-            Process SetKxProcess = RunSetKxProcess(SetKxLocation, argument);
+            Process setKxProcess = CreateProcess(setKxLocation, argument);
 
-            SetKxProcess.Start();
-            SetKxProcess.WaitForExit();
-            SetKxProcess.Dispose();
+            setKxProcess.Start();
+            setKxProcess.WaitForExit();
+            setKxProcess.Dispose();
             return true;
         }
 
@@ -341,14 +340,13 @@ namespace DriverDistributor.Common.Services.DriverSettings
                     // This replaces the value chosen just above whenever
                     // NoNotificationPolicyConflict is set, so that value applies only when the
                     // flag is off.
-                    string PromptToContinueOrCancel = knm.NoPopupPolicyConflictContinue ? "NO_POPUP_CONTINUE" : "NO_POPUP_CANCEL";
-                    noPopupPolicyConflictSetting = PromptToContinueOrCancel;
+                    noPopupPolicyConflictSetting = knm.NoPopupPolicyConflictContinue ? "NO_POPUP_CONTINUE" : "NO_POPUP_CANCEL";
                 }
 
                 // The user and password are sent only for the SPECIFIC authentication type, each
                 // followed by ';'.
-                string knmuSer = knm.UseWindowsAuthentication ? "" : "KNM_USER=" + knm.Username + ";KNM_PASS=" + knm.Password + ";";
-                values = $"KNM=ON;KNM_AUTH={authType};{knmuSer}KNM_SERVER={knm.Server};KNM_PORT={knm.Port};KNM_NOTIFY={noPopupPolicyConflictSetting}";
+                string knmUser = knm.UseWindowsAuthentication ? "" : "KNM_USER=" + knm.Username + ";KNM_PASS=" + knm.Password + ";";
+                values = $"KNM=ON;KNM_AUTH={authType};{knmUser}KNM_SERVER={knm.Server};KNM_PORT={knm.Port};KNM_NOTIFY={noPopupPolicyConflictSetting}";
             }
 
             return BuildSetArgument(fullDriverName, values);
@@ -378,8 +376,7 @@ namespace DriverDistributor.Common.Services.DriverSettings
             {
                 if (argument.EndsWith(","))
                 {
-                    int strLength = argument.Length - 1;
-                    argument = argument.Remove(strLength, 1);
+                    argument = argument.Remove(argument.Length - 1, 1);
                 }
             }
 
@@ -415,9 +412,9 @@ namespace DriverDistributor.Common.Services.DriverSettings
         {
             if (userLoginData.IsUserLogin)
             {
-                string uesrLoginMode = userLoginData.IsNamePromptChecked ? "PROMPT" : "SPECIFIC:DDUSEROPTNAMEDD:" + userLoginData.SpecificName
+                string userLoginMode = userLoginData.IsNamePromptChecked ? "PROMPT" : "SPECIFIC:DDUSEROPTNAMEDD:" + userLoginData.SpecificName
                     + ":DDUSEROPTPASSDD:" + userLoginData.SpecificNamePassword;
-                return BuildSetArgument(fullDriverName, "USER_OPT=" + uesrLoginMode);
+                return BuildSetArgument(fullDriverName, "USER_OPT=" + userLoginMode);
             }
             else
             {
@@ -441,8 +438,6 @@ namespace DriverDistributor.Common.Services.DriverSettings
         private string BuildArgumentForJobStorageInfo(string fullDriverName, JobStorageData jobStorageData)
         {
             string argument = "";
-
-            SystemUtility utility = new SystemUtility();
 
             if (jobStorageData.IsJobEnabled == false)
             {
@@ -502,10 +497,10 @@ namespace DriverDistributor.Common.Services.DriverSettings
 
         private void CompressNvramFile(string nvramFileLocation)
         {
-            string DriverDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string driverDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // The path is quoted with the same rules used for the utility arguments.
             string[] compArgs = { "-r", QuoteArgument(nvramFileLocation) };
-            Process compress = RunSetKxProcess(Path.Combine(DriverDirectory, "Utils", "COMPRESS.EXE"),
+            Process compress = CreateProcess(Path.Combine(driverDirectory, "Utils", "COMPRESS.EXE"),
                         string.Join(" ", compArgs));
             compress.Start();
             compress.WaitForExit();
@@ -515,10 +510,10 @@ namespace DriverDistributor.Common.Services.DriverSettings
         /// <summary>
         /// Only configures the process. Callers must call Start, WaitForExit and Dispose themselves.
         /// </summary>
-        private Process RunSetKxProcess(string setKxLocation, string argument = "")
+        private Process CreateProcess(string fileName, string argument = "")
         {
             var proc = new Process();
-            var info = new ProcessStartInfo(setKxLocation, argument)
+            var info = new ProcessStartInfo(fileName, argument)
             {
                 CreateNoWindow = true,
                 UseShellExecute = false
@@ -536,12 +531,12 @@ namespace DriverDistributor.Common.Services.DriverSettings
             xml.Load(DriverFileLocation);
             // For PDL_MODE, falls back to a "Default_PDL" element. For any other setting, a
             // missing element makes InnerText throw.
-            var pdlMode = xml.SelectSingleNode("//" + setting.DefaultValueId);
-            if (settingId == SettingEnum.PDL_MODE && pdlMode == null)
+            var valueNode = xml.SelectSingleNode("//" + setting.DefaultValueId);
+            if (settingId == SettingEnum.PDL_MODE && valueNode == null)
             {
-                pdlMode = xml.SelectSingleNode("//Default_PDL");
+                valueNode = xml.SelectSingleNode("//Default_PDL");
             }
-            return pdlMode.InnerText;
+            return valueNode.InnerText;
         }
     }
 }

@@ -1193,7 +1193,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             if (driverSettingsService != null && driverSettingsService.IsSupported(command))
             {
                 BooleanSetting supportedCommand = (BooleanSetting)DriverSettingsList.Where(x => x.Id == command).FirstOrDefault();
-                return trueValue ? supportedCommand.TrueValue : supportedCommand.FaseValue;
+                return trueValue ? supportedCommand.TrueValue : supportedCommand.FalseValue;
             }
             return "false";
         }
