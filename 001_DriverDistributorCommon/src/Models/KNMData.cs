@@ -44,8 +44,8 @@ namespace DriverDistributor.Common.Models
         [JsonProperty(PropertyName = "no_notification_policy_conflict")]
         public bool NoNotificationPolicyConflict { get => noNotificationPolicyConflict; set => noNotificationPolicyConflict = value; }
 
-        private bool noPopupPolicyConfigContinue;
+        private bool noPopupPolicyConflictContinue;
         [JsonProperty(PropertyName = "no_popup_continue")]
-        public bool NoPopupPolicyConflictContinue { get => noPopupPolicyConfigContinue; set => noPopupPolicyConfigContinue = value; }
+        public bool NoPopupPolicyConflictContinue { get => noPopupPolicyConflictContinue; set => noPopupPolicyConflictContinue = value; }
     }
 }

@@ -9,31 +9,27 @@ namespace DriverDistributor.Common.Rules
     /// </summary>
     public class Wrapper : DependencyObject
     {
-        /// <summary>
-        /// The field is named ValueProperty but registers "Enabled". Bindings and the callback use
-        /// the registered name.
-        /// </summary>
-        public static readonly DependencyProperty ValueProperty =
+        public static readonly DependencyProperty EnabledProperty =
             DependencyProperty.Register(nameof(Enabled), typeof(bool), typeof(Wrapper),
             new PropertyMetadata(false, BindingRefreshRequired));
 
         public bool Enabled
         {
-            get { return (bool)GetValue(ValueProperty); }
-            set { SetValue(ValueProperty, value); }
+            get { return (bool)GetValue(EnabledProperty); }
+            set { SetValue(EnabledProperty, value); }
         }
 
         /// <summary>
         /// Holds the regex used by InvalidCharacterValidationRule; null means no pattern is set.
         /// </summary>
-        public static readonly DependencyProperty InvalidValueProperty =
+        public static readonly DependencyProperty InvalidCharactersProperty =
             DependencyProperty.Register(nameof(InvalidCharacters), typeof(string), typeof(Wrapper),
             new PropertyMetadata(null));
 
         public string InvalidCharacters
         {
-            get { return (string)GetValue(InvalidValueProperty); }
-            set { SetValue(InvalidValueProperty, value); }
+            get { return (string)GetValue(InvalidCharactersProperty); }
+            set { SetValue(InvalidCharactersProperty, value); }
         }
 
 
@@ -47,14 +43,14 @@ namespace DriverDistributor.Common.Rules
             set { SetValue(MinNumericalInputValueProperty, value); }
         }
 
-        public static readonly DependencyProperty MinCharCountValueProperty =
+        public static readonly DependencyProperty MinCharCountProperty =
             DependencyProperty.Register(nameof(MinCharCount), typeof(int), typeof(Wrapper),
             new PropertyMetadata(0));
 
         public int MinCharCount
         {
-            get { return (int)GetValue(MinCharCountValueProperty); }
-            set { SetValue(MinCharCountValueProperty, value); }
+            get { return (int)GetValue(MinCharCountProperty); }
+            set { SetValue(MinCharCountProperty, value); }
         }
 
         public static readonly DependencyProperty ReferencePasswordProperty =

@@ -18,10 +18,9 @@ namespace DriverDistributor.Common.Models.DriverSettings
         private string fixedId;
         private string value;
         /// <summary>
-        /// Per-instance lookup table keyed by the normalized id. The field shares its name with the
-        /// OptionDetails type, so inside this class the bare name refers to the field.
+        /// Per-instance lookup table keyed by the normalized id.
         /// </summary>
-        private Dictionary<string, OptionDetails> OptionDetails;
+        private Dictionary<string, OptionDetails> optionDetails;
         /// <summary>
         /// The raw id as supplied. Every read of Description, Icon and IsSupported goes through the
         /// FixedId derived from it.
@@ -75,9 +74,9 @@ namespace DriverDistributor.Common.Models.DriverSettings
                 // is first assigned, and ContainsKey throws ArgumentNullException on a null key.
                 // So an Option built with the parameterless constructor must get an Id before
                 // Description, Icon or IsSupported is read.
-                if (OptionDetails.ContainsKey(this.FixedId))
+                if (optionDetails.ContainsKey(this.FixedId))
                 {
-                    return OptionDetails[this.FixedId].Description;
+                    return optionDetails[this.FixedId].Description;
                 }
                 else
                 {
@@ -98,9 +97,9 @@ namespace DriverDistributor.Common.Models.DriverSettings
             {
                 // Same normalized, case-sensitive key as Description, and it throws the same way
                 // while FixedId is null.
-                if (OptionDetails.ContainsKey(this.FixedId))
+                if (optionDetails.ContainsKey(this.FixedId))
                 {
-                    return OptionDetails[this.FixedId].Icon;
+                    return optionDetails[this.FixedId].Icon;
                 }
                 else
                 {
@@ -120,9 +119,9 @@ namespace DriverDistributor.Common.Models.DriverSettings
             get
             {
                 // Same key rule as Description; only the flag stored in the entry is returned.
-                if (OptionDetails.ContainsKey(this.FixedId))
+                if (optionDetails.ContainsKey(this.FixedId))
                 {
-                    return OptionDetails[this.FixedId].IsSupported;
+                    return optionDetails[this.FixedId].IsSupported;
                 }
                 else
                 {
@@ -148,7 +147,7 @@ namespace DriverDistributor.Common.Models.DriverSettings
             // keeps the strings in effect at the moment it was constructed. Entries that omit
             // IsSupported take whatever default OptionDetails gives that property. Each instance
             // builds its own table of roughly one hundred fifty entries.
-            this.OptionDetails = new Dictionary<string, OptionDetails>()
+            this.optionDetails = new Dictionary<string, OptionDetails>()
             {
                 { "Color", new OptionDetails(){Description = Resource.FULL_COLOR, IsSupported=true, Icon= "../DriverDistributor.Common;component/Resources/Images/ico_colorselection_fullcolor.svg"}},
                 { "Fullcolor", new OptionDetails(){Description = Resource.FULL_COLOR, IsSupported= true , Icon= "../DriverDistributor.Common;component/Resources/Images/ico_colorselection_fullcolor.svg"}},
@@ -297,7 +296,7 @@ namespace DriverDistributor.Common.Models.DriverSettings
             // This table must stay identical to the one in the parameterless constructor. An entry
             // added or changed in only one of them makes the same Id resolve to a different
             // description, icon or supported flag depending on which constructor built the Option.
-            this.OptionDetails = new Dictionary<string, OptionDetails>()
+            this.optionDetails = new Dictionary<string, OptionDetails>()
             {
                 { "Color", new OptionDetails(){Description = Resource.FULL_COLOR, IsSupported=true, Icon= "../DriverDistributor.Common;component/Resources/Images/ico_colorselection_fullcolor.svg"}},
                 { "Fullcolor", new OptionDetails(){Description = Resource.FULL_COLOR, IsSupported= true , Icon= "../DriverDistributor.Common;component/Resources/Images/ico_colorselection_fullcolor.svg"}},

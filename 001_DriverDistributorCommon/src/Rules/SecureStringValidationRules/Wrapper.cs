@@ -10,40 +10,39 @@ namespace DriverDistributor.Common.Rules.SecureStringValidationRules
     public class Wrapper : DependencyObject
     {
         /// <summary>
-        /// Registers "Enabled" despite the field name. Changing it makes BindingToTrigger validate
-        /// again.
+        /// Changing it makes BindingToTrigger validate again.
         /// </summary>
-        public static readonly DependencyProperty ValueProperty =
+        public static readonly DependencyProperty EnabledProperty =
             DependencyProperty.Register(nameof(Enabled), typeof(bool), typeof(Wrapper),
             new PropertyMetadata(false, BindingRefreshRequired));
 
         public bool Enabled
         {
-            get { return (bool)GetValue(ValueProperty); }
-            set { SetValue(ValueProperty, value); }
+            get { return (bool)GetValue(EnabledProperty); }
+            set { SetValue(EnabledProperty, value); }
         }
 
-        public static readonly DependencyProperty MinCharCountValueProperty =
+        public static readonly DependencyProperty MinCharCountProperty =
             DependencyProperty.Register(nameof(MinCharCount), typeof(int), typeof(Wrapper),
             new PropertyMetadata(0));
 
         public int MinCharCount
         {
-            get { return (int)GetValue(MinCharCountValueProperty); }
-            set { SetValue(MinCharCountValueProperty, value); }
+            get { return (int)GetValue(MinCharCountProperty); }
+            set { SetValue(MinCharCountProperty, value); }
         }
 
         /// <summary>
         /// When true, every enabled password rule here returns valid without checking.
         /// </summary>
-        public static readonly DependencyProperty ShouldTurnOffInitialValidationPropertyName =
+        public static readonly DependencyProperty ShouldTurnOffInitialValidationProperty =
            DependencyProperty.Register(nameof(ShouldTurnOffInitialValidation), typeof(bool), typeof(Wrapper),
            new PropertyMetadata(false));
 
         public bool ShouldTurnOffInitialValidation
         {
-            get { return (bool)GetValue(ShouldTurnOffInitialValidationPropertyName); }
-            set { SetValue(ShouldTurnOffInitialValidationPropertyName, value); }
+            get { return (bool)GetValue(ShouldTurnOffInitialValidationProperty); }
+            set { SetValue(ShouldTurnOffInitialValidationProperty, value); }
         }
 
         /// <summary>
