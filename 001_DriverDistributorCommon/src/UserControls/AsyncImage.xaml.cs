@@ -95,12 +95,12 @@ namespace DriverDistributor.Common.UserControls
             }
             catch (TaskCanceledException ex)
             {                
-                var d1 = d as AsyncImage;
+                var image = d as AsyncImage;
                 // A timeout of the HttpClient also surfaces as TaskCanceledException; only that
                 // case, not an Unload cancel, triggers a retry with a fresh token source.
-                if (!d1.CancellationTokenSource.IsCancellationRequested && ex.CancellationToken.IsCancellationRequested)
+                if (!image.CancellationTokenSource.IsCancellationRequested && ex.CancellationToken.IsCancellationRequested)
                 {
-                    d1.CancellationTokenSource = new CancellationTokenSource();
+                    image.CancellationTokenSource = new CancellationTokenSource();
                     // The retry repeats the whole load, so repeated timeouts keep retrying with no
                     // upper bound.
                     await CommonUtility.RunVoidTask(() => OnSourceChanged(d, e));

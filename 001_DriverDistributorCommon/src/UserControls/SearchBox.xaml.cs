@@ -70,7 +70,7 @@ namespace DriverDistributor.Common.UserControls
             remove { RemoveHandler(SearchingEvent, value); }
         }
 
-        private void RaiseRaiseSearchEvent()
+        private void RaiseSearchEvent()
         {
             RoutedEventArgs newEventArgs = new RoutedEventArgs(SearchingEvent);
             RaiseEvent(newEventArgs);
@@ -126,7 +126,7 @@ namespace DriverDistributor.Common.UserControls
             else
             {
                 CurrentIcon = CancelIcon;
-                RaiseRaiseSearchEvent();
+                RaiseSearchEvent();
             }
         }
 

@@ -202,7 +202,7 @@ namespace DriverDistributor.Common.ViewModels
             // selected and the user sees a tab with errors.
             foreach (TabItem tab in tabControl.Items)
             {
-                DependencyObject content = new DependencyObject();
+                DependencyObject content;
                 // Tabs wrapped in a ScrollViewer are validated on their inner content, since the
                 // ScrollViewer itself holds no inputs.
                 if (tab.Content.GetType() == typeof(ScrollViewer))

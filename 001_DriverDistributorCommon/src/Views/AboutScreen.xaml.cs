@@ -48,10 +48,10 @@ namespace DriverDistributor.Common.Views
                 };
                 Process.Start(startInfo);
             }
-            catch (Exception fileNotFoundException)
+            catch (Exception ex)
             {
                 // Any start failure is logged, not only a missing file.
-                Log.Information(fileNotFoundException, $"Error: The file '{filePath}' was not found.");
+                Log.Information(ex, $"Error: The file '{filePath}' was not found.");
 
                 // The about screen is closed first so the error dialog is not hidden behind this
                 // modal window.

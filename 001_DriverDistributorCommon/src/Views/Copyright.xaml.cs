@@ -20,9 +20,9 @@ namespace DriverDistributor.Common.Views
         {
             // Label text followed by the entry assembly version, used as the about screen's
             // binding source.
-            var isVersion = Resource.VERSION + " " + Assembly.GetEntryAssembly().GetName().Version;
+            var version = Resource.VERSION + " " + Assembly.GetEntryAssembly().GetName().Version;
             // ShowDialog blocks until the about screen is closed.
-            new AboutScreen { DataContext = isVersion }.ShowDialog();
+            new AboutScreen { DataContext = version }.ShowDialog();
         }
     }
 }

@@ -136,7 +136,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 IsByteCounting = this.IsByteCounting,
                 Description = "Standard TCP/IP Port"
             };
-            int rvalue = await _portManagerService.AddNetworkPort(networkPort);
+            await _portManagerService.AddNetworkPort(networkPort);
             // Closes with the PortInfo as the dialog result, whatever value AddNetworkPort
             // returned.
             DialogHost.Close("MessageDialog", networkPort);

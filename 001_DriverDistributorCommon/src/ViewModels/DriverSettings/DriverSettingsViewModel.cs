@@ -35,7 +35,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// public bool property of this class or it is silently skipped. The keys are what goes
         /// into ToLockList, ToUnlockList and the package.
         /// </summary>
-        Dictionary<string, List<string>> settings = new Dictionary<string, List<string>>()
+        Dictionary<string, List<string>> lockSettingPairs = new Dictionary<string, List<string>>()
         {
             { "BLACKNWHITE", new List<string>() { IsLockCheckedBlackAndWhiteModePropertyName, IsUnlockCheckedBlackAndWhiteModePropertyName } },
             { "ECOPRINT", new List<string>() { IsLockCheckedEcoprintPropertyName, IsUnlockCheckedEcoprintPropertyName } },
@@ -494,8 +494,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 Set(ProtectSettingPasswordPropertyName, ref protectSettingPassword, value);
                 if (!ShouldTurnOffInitialValidationPassProtect)
                 {
-                    string valueInString = new NetworkCredential(string.Empty, ProtectSettingPassword).Password;
-                    ProtectSettingPasswordString = string.Copy(valueInString);
+                    ProtectSettingPasswordString = new NetworkCredential(string.Empty, ProtectSettingPassword).Password;
                 }
             }
         }
@@ -536,8 +535,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 Set(ProtectSettingConfirmationPasswordPropertyName, ref protectSettingConfirmationPassword, value);
                 if (!ShouldTurnOffInitialValidationPassProtect)
                 {
-                    string valueInString = new NetworkCredential(string.Empty, ProtectSettingConfirmationPassword).Password;
-                    ProtectSettingConfirmationPasswordString = string.Copy(valueInString);
+                    ProtectSettingConfirmationPasswordString = new NetworkCredential(string.Empty, ProtectSettingConfirmationPassword).Password;
                 }
             }
         }
@@ -715,8 +713,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 // through the "LockSetting" message.
                 if (!shouldTurnOffInitialValidation)
                 {
-                    string valueInString = new NetworkCredential(string.Empty, LockUnlockSettingPassword).Password;
-                    LockUnlockSettingPasswordString = string.Copy(valueInString);
+                    LockUnlockSettingPasswordString = new NetworkCredential(string.Empty, LockUnlockSettingPassword).Password;
                 }
             }
         }
@@ -758,8 +755,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 Set(LockUnlockSettingConfirmationPasswordPropertyName, ref lockUnlockSettingConfirmationPassword, value);
                 if (!shouldTurnOffInitialValidation)
                 {
-                    string valueInString = new NetworkCredential(string.Empty, LockUnlockSettingConfirmationPassword).Password;
-                    LockUnlockSettingConfirmationPasswordString = string.Copy(valueInString);
+                    LockUnlockSettingConfirmationPasswordString = new NetworkCredential(string.Empty, LockUnlockSettingConfirmationPassword).Password;
                 }
             }
         }
@@ -847,26 +843,25 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// </summary>
         private void UpdateLockSettings()
         {
-            LockSettingData lockSetting = new LockSettingData
+            LockSettingUserConfig = new LockSettingData
             {
                 SettingsToLock = ToLockList,
                 SettingsToUnlock = ToUnlockList,
                 WithPassword = IsPasswordSettingChecked,
                 LockSettingPassword = LockUnlockSettingPasswordString
             };
-            LockSettingUserConfig = lockSetting;
         }
 
 
         /// <summary>
-        /// Rebuilds both key lists from the checkbox states, in the order of the settings map. New
+        /// Rebuilds both key lists from the checkbox states, in the order of lockSettingPairs. New
         /// lists are made each time so that Set sees a changed reference and raises the change.
         /// Properties that are missing or not bool are skipped.
         /// </summary>
         private void PopulateToLockList()
         {
             List<string> toLockList = new List<string>();
-            foreach (KeyValuePair<string, List<string>> setting in settings)
+            foreach (KeyValuePair<string, List<string>> setting in lockSettingPairs)
             {
                 string propertyName = setting.Value[0];
 
@@ -891,7 +886,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             }
 
             List<string> toUnlockList = new List<string>();
-            foreach (KeyValuePair<string, List<string>> setting in settings)
+            foreach (KeyValuePair<string, List<string>> setting in lockSettingPairs)
             {
                 string propertyName = setting.Value[1];
 
@@ -934,7 +929,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// </summary>
         void ClearLockSettingOptions(string settingKey)
         {
-            if (settings.TryGetValue(settingKey, out List<string> settingsToClear))
+            if (lockSettingPairs.TryGetValue(settingKey, out List<string> settingsToClear))
             {
                 foreach (string setting in settingsToClear)
                 {
@@ -958,7 +953,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
         private void ResetLockSetting()
         {
-            foreach (KeyValuePair<string, List<string>> setting in settings)
+            foreach (KeyValuePair<string, List<string>> setting in lockSettingPairs)
             {
                 ClearLockSettingOptions(setting.Key);
             }
@@ -1020,13 +1015,13 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         #region RAM Disk
 
         public const string RAMDiskPropertyName = "RAMDisk";
-        bool rAMDisk;
+        bool ramDisk;
 
         public bool RAMDisk
         {
-            get => rAMDisk; set
+            get => ramDisk; set
             {
-                Set(RAMDiskPropertyName, ref rAMDisk, value);
+                Set(RAMDiskPropertyName, ref ramDisk, value);
                 UpdateTaskSettingsIfPossible();
             }
         }
@@ -1036,16 +1031,16 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         #region KNM Integration
 
         public const string KNMIntegrationPropertyName = "KNMIntegration";
-        KNMData kNMIntegration = new KNMData()
+        KNMData knmIntegration = new KNMData()
         {
             IsEnabled = false,
         };
 
         public KNMData KNMIntegration
         {
-            get => kNMIntegration; set
+            get => knmIntegration; set
             {
-                Set(KNMIntegrationPropertyName, ref kNMIntegration, value);
+                Set(KNMIntegrationPropertyName, ref knmIntegration, value);
                 UpdateTaskSettingsIfPossible();
             }
         }
@@ -1055,12 +1050,12 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         #region PDL Mode
 
         public const string PDLModeListPropertyName = "PDLModeList";
-        ObservableCollection<Option> pDLModeList = new ObservableCollection<Option>();
+        ObservableCollection<Option> pdlModeList = new ObservableCollection<Option>();
         public ObservableCollection<Option> PDLModeList
         {
-            get => pDLModeList; set
+            get => pdlModeList; set
             {
-                Set(PDLModeListPropertyName, ref pDLModeList, value);
+                Set(PDLModeListPropertyName, ref pdlModeList, value);
             }
         }
 
@@ -1240,7 +1235,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         private void PopulateDeviceOptionList()
         {
             DeviceOptionList.Clear();
-            ListSetting deviceOptions = new ListSetting(SettingEnum.DEVICE_OPTIONS, null);
+            ListSetting deviceOptions;
             foreach (BaseSetting setting in DriverSettingsList)
             {
                 if (driverSettingsService.IsSupported(SettingEnum.DEVICE_OPTIONS))
@@ -1277,7 +1272,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         private void PopulatePDLToggleBox()
         {
             PDLModeList.Clear();
-            ListSetting pdlMode = new ListSetting(SettingEnum.PDL_MODE, null);
+            ListSetting pdlMode;
             // Set before the loop, which reads both flags.
             IsSilentAutoConfigSupported = driverSettingsService.IsSupported(SettingEnum.KACT);
             IsRAMDiskSupported = driverSettingsService.IsSupported(SettingEnum.RAM_DISK);
@@ -1313,13 +1308,11 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
                 if (IsSilentAutoConfigSupported && setting.Id == SettingEnum.KACT)
                 {
-                    BooleanSetting silentAutoConfigSetting = (BooleanSetting)setting;
-                    SilentAutoConfig = silentAutoConfigSetting.Value;
+                    SilentAutoConfig = ((BooleanSetting)setting).Value;
                 }
                 if (IsRAMDiskSupported && setting.Id == SettingEnum.RAM_DISK)
                 {
-                    BooleanSetting ramDiskSetting = (BooleanSetting)setting;
-                    RAMDisk = ramDiskSetting.Value;
+                    RAMDisk = ((BooleanSetting)setting).Value;
                 }
             }
             // Overrides the Advanced page state that SetSelectedDevice set by driver name.
@@ -1574,12 +1567,12 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             PrintSize.Clear();
             PageSize.Clear();
 
-            ListSetting paperSource = new ListSetting(SettingEnum.PAPER_SOURCE, null);
-            ListSetting paperDestination = new ListSetting(SettingEnum.PAPER_OUTPUT, null);
-            ListSetting colorMode = new ListSetting(SettingEnum.COLOR_MODE, null);
-            ListSetting duplexMode = new ListSetting(SettingEnum.DUPLEX, null);
-            ListSetting printSize = new ListSetting(SettingEnum.PRINT_SIZE, null);
-            ListSetting pageSize = new ListSetting(SettingEnum.PAGE_SIZE, null);
+            ListSetting paperSource;
+            ListSetting paperDestination;
+            ListSetting colorMode;
+            ListSetting duplexMode;
+            ListSetting printSize;
+            ListSetting pageSize;
 
             IsPaperSourceSupported = driverSettingsService.IsSupported(SettingEnum.PAPER_SOURCE);
             IsPaperDestinationSupported = driverSettingsService.IsSupported(SettingEnum.PAPER_OUTPUT);
@@ -1646,10 +1639,10 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                     // present, whatever the stored Value.
                     if (SelectedDriver.IsJapanese)
                     {
-                        Option priorityZero = printSize.Options.Where(x => x.Id == "A4").FirstOrDefault();
-                        if (priorityZero != null)
+                        Option a4Option = printSize.Options.Where(x => x.Id == "A4").FirstOrDefault();
+                        if (a4Option != null)
                         {
-                            optionIndexFromValue = printSize.Options.IndexOf(priorityZero);
+                            optionIndexFromValue = printSize.Options.IndexOf(a4Option);
                         }
                     }
 
@@ -1672,10 +1665,10 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                     int optionIndexFromValue = pageSize.Value == null ? 0 : int.TryParse(pageSize.Value, out _) ? int.Parse(pageSize.Value) : 0;
                     if (SelectedDriver.IsJapanese)
                     {
-                        Option priorityZero = pageSize.Options.Where(x => x.Id == "A4").FirstOrDefault();
-                        if (priorityZero != null)
+                        Option a4Option = pageSize.Options.Where(x => x.Id == "A4").FirstOrDefault();
+                        if (a4Option != null)
                         {
-                            optionIndexFromValue = pageSize.Options.IndexOf(priorityZero);
+                            optionIndexFromValue = pageSize.Options.IndexOf(a4Option);
                         }
                     }
 
@@ -2044,7 +2037,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                     boxPassword = IsSpecifyBoxNumberSelected ? SpecificBoxPassword : "";
                     break;
             }
-            JobStorageData jobStroageData = new JobStorageData()
+            JobStorageUserConfig = new JobStorageData()
             {
                 IsJobEnabled = IsJobStorageEnabled,
                 JobType = IsJobStorageEnabled ? SelectedJobStorageType : "PROOFHOLD",
@@ -2054,7 +2047,6 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 BoxSpecificNumber = boxNumber,
                 BoxSpecificPassword = boxPassword,
             };
-            JobStorageUserConfig = jobStroageData;
         }
 
         private void PopulateJobStorageTypeOption()
@@ -2350,14 +2342,13 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
         private void UpdateMultiPagesPerSheetSettings()
         {
-            MultiPagesPerSheetInfo multiPages = new MultiPagesPerSheetInfo()
+            MultiPagesPerSheetUserConfig = new MultiPagesPerSheetInfo()
             {
                 MultiplePagesPerSheetEnabled = IsMultiplePagesPerSheet,
                 PagesPerSheet = SelectedPagesPerSheet,
                 LayoutMode = SelectedLayoutMode,
                 IsPrintBorders = IsPrintBorders,
             };
-            MultiPagesPerSheetUserConfig = multiPages;
         }
 
         #endregion
@@ -2632,8 +2623,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         {
             if (!string.IsNullOrEmpty(printer.Name))
             {
-                var nameModelTask = infReader.GetFullModelNameViaPNF(printer, driverEntryPointLocation);
-                PrinterName = nameModelTask.Result;
+                PrinterName = infReader.GetFullModelNameViaPNF(printer, driverEntryPointLocation).Result;
                 PopulateInstallPortInfoList();
                 SelectedPort = InstalledPortList.FirstOrDefault();
             }
@@ -2800,9 +2790,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                       // FileName stays empty when the dialog is cancelled.
                       if (!string.IsNullOrEmpty(openFileDialog.FileName))
                       {
-                          string toImportKXPLoc = openFileDialog.FileName;
-
-                          await extractProfilesFromKXPFile(toImportKXPLoc);
+                          await extractProfilesFromKXPFile(openFileDialog.FileName);
                       }
                   }));
             }
@@ -2816,11 +2804,10 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// </summary>
         private async Task<string> extractProfilesFromKXPFile(string toImportKXPLoc)
         {
-            string loadingText = Resource.PREPARING_PACKAGE;
             CancellationTokenSource cancel = new CancellationTokenSource();
-            Task whileLoadingScreenTask =  Task.Run(() => copyImportedKXPFileToProfileToPreserveKXPWhenErrorOccurs(toImportKXPLoc, cancel));
+            _ = Task.Run(() => copyImportedKXPFileToProfileToPreserveKXPWhenErrorOccurs(toImportKXPLoc, cancel));
 
-            var message = await DialogUtility.Show(Resource.PREPARING, loadingText, MessageDialogIconEnum.INFORMATION, MessageDialogButtonEnum.CANCEL);
+            var message = await DialogUtility.Show(Resource.PREPARING, Resource.PREPARING_PACKAGE, MessageDialogIconEnum.INFORMATION, MessageDialogButtonEnum.CANCEL);
 
             if (!message.Equals("Copied"))
             {
@@ -2859,16 +2846,16 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                         {
                             if (!ProfileList.First(x => x.Name == profile.Name).IsChecked)
                             {
-                                ObservableCollection<Profile> temptProfileList = new ObservableCollection<Profile>();
+                                ObservableCollection<Profile> tempProfileList = new ObservableCollection<Profile>();
                                 foreach (Profile p in ProfileList)
                                 {
                                     if (p.Name == profile.Name)
                                     {
                                         p.IsChecked = true;
                                     }
-                                    temptProfileList.Add(p);
+                                    tempProfileList.Add(p);
                                 }
-                                ProfileList = temptProfileList;
+                                ProfileList = tempProfileList;
                             }
                             Log.Information("Profile name already exists: {Profile}", profile.Name);
                         }
@@ -2908,7 +2895,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 {
                     throw new OperationCanceledException();
                 }
-                string imporedKXPLoc = Path.Combine(profileImportedLoc, Path.GetFileName(filePath));
+                string importedKXPLoc = Path.Combine(profileImportedLoc, Path.GetFileName(filePath));
 
                 string importedKXPFilename = Path.GetFileNameWithoutExtension(filePath);
 
@@ -2917,7 +2904,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                 // example, importing office.kxp when only office.kxp exists finds no digits, so
                 // the suffix is 0 and the copy is office0.kxp. The next import finds office0 last,
                 // so its copy becomes office1.kxp.
-                if (File.Exists(imporedKXPLoc))
+                if (File.Exists(importedKXPLoc))
                 {
                     var existingKXPFileList = Directory.GetFiles(profileImportedLoc).Where(x => Path.GetFileNameWithoutExtension(x).StartsWith(importedKXPFilename, StringComparison.OrdinalIgnoreCase)).ToArray();
                     // Shorter names first, so "office10" sorts after "office9".
@@ -2928,18 +2915,18 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
                     {
                         numericSuffix += 1;
                     }
-                    string newImportedKXPFilename = importedKXPFilename + numericSuffix.ToString() + Path.GetExtension(imporedKXPLoc);
+                    string newImportedKXPFilename = importedKXPFilename + numericSuffix.ToString() + Path.GetExtension(importedKXPLoc);
 
-                    imporedKXPLoc = Path.Combine(profileImportedLoc, newImportedKXPFilename);
+                    importedKXPLoc = Path.Combine(profileImportedLoc, newImportedKXPFilename);
                 }
 
-                Log.Information("Copying KXP file from {ToImportKXPLoc} to {ImportedKXPLoc}", filePath, imporedKXPLoc);
+                Log.Information("Copying KXP file from {ToImportKXPLoc} to {ImportedKXPLoc}", filePath, importedKXPLoc);
                 if (cancel.IsCancellationRequested)
                 {
                     throw new OperationCanceledException();
                 }
-                File.Copy(filePath, imporedKXPLoc);
-                return imporedKXPLoc;
+                File.Copy(filePath, importedKXPLoc);
+                return importedKXPLoc;
             }
             catch (Exception ex)
             {
@@ -3028,14 +3015,14 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         private readonly SystemUtility systemUtility;
         #endregion
 
-        public DriverSettingsViewModel(IPluginService pluginsService, IProfilesService profilesService, IPortManagerService portManagerService, IINFReader iNFReader, SystemUtility systemUtility)
+        public DriverSettingsViewModel(IPluginService pluginsService, IProfilesService profilesService, IPortManagerService portManagerService, IINFReader infReader, SystemUtility systemUtility)
         {
-            this.infReader = iNFReader;
+            this.infReader = infReader;
             this.profilesService = profilesService;
             this.pluginsService = pluginsService;
             this.portManagerService = portManagerService;
             this.systemUtility = systemUtility;
-            RegisterMessenges();
+            RegisterMessages();
         }
 
         /// <summary>
@@ -3108,7 +3095,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         {
             foreach (string toLock in lockSettingData.SettingsToLock)
             {
-                if (settings.TryGetValue(toLock, out List<string> settingsToLock))
+                if (lockSettingPairs.TryGetValue(toLock, out List<string> settingsToLock))
                 {
                     string lockPropertyName = settingsToLock[0];
                     System.Reflection.PropertyInfo lockProperty = GetType().GetProperty(lockPropertyName);
@@ -3121,7 +3108,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
 
             foreach (string toUnlock in lockSettingData.SettingsToUnlock)
             {
-                if (settings.TryGetValue(toUnlock, out List<string> settingsToUnlock))
+                if (lockSettingPairs.TryGetValue(toUnlock, out List<string> settingsToUnlock))
                 {
                     string unlockPropertyName = settingsToUnlock[1];
                     System.Reflection.PropertyInfo unlockProperty = GetType().GetProperty(unlockPropertyName);
@@ -3139,8 +3126,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// </summary>
         private void ReadDataFromJobStorageInfo(JobStorageData jobStorageData)
         {
-            string jobType = jobStorageData.JobType;
-            switch (jobType)
+            switch (jobStorageData.JobType)
             {
                 case "PRIVATEPRINT":
                     IsPrivPrintSpecifyPasswordSelected = jobStorageData.IsSpecifyPassword;
@@ -3158,14 +3144,14 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// SelectedSettingsMessage and SelectedPluginsMessage are also sent by this class, so its
         /// own broadcasts come back to these handlers.
         /// </summary>
-        private void RegisterMessenges()
+        private void RegisterMessages()
         {
             MessengerInstance.Register<SelectedDeviceMessage>(this, SetSelectedDevice);
             MessengerInstance.Register<SelectedDriverMessage>(this, SetSelectedDriver);
             MessengerInstance.Register<SelectedSettingsMessage>(this, SetSelectedSettings);
             MessengerInstance.Register<SelectedDriverActionMessage>(this, SetSelectedAction);
             MessengerInstance.Register<ResetViewModelMessage>(this, HandleResetViewModelMessage);
-            MessengerInstance.Register<UpdateDriverConfigDialogMessage>(this, GetDriverConfigDialogSettings);
+            MessengerInstance.Register<UpdateDriverConfigDialogMessage>(this, HandleUpdateDriverConfigDialogMessage);
             MessengerInstance.Register<SelectedPluginsMessage>(this, HandleSelectedPluginsMessage);
             MessengerInstance.Register<TurnOffInitialValidationMessage>(this, TurnOffInitialValidationForSetting);
         }
@@ -3274,7 +3260,7 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             SelectedAction = message.Action;
         }
 
-        private void GetDriverConfigDialogSettings(UpdateDriverConfigDialogMessage message)
+        private void HandleUpdateDriverConfigDialogMessage(UpdateDriverConfigDialogMessage message)
         {
             IsRunner = message.IsRunner;
             // IsNetManagerSupported depends on IsRunner but has no setter, so its change is raised
@@ -3508,9 +3494,9 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
         /// Broadcasts whether the named page is available; later calls for the same page override
         /// earlier ones.
         /// </summary>
-        private void Featured(string command, bool isChecked)
+        private void Featured(string page, bool isSupported)
         {
-            MessengerInstance.Send<PageSupportedMessage>(new PageSupportedMessage(command, isChecked));
+            MessengerInstance.Send<PageSupportedMessage>(new PageSupportedMessage(page, isSupported));
         }     
         #endregion
 

@@ -76,25 +76,25 @@ namespace DriverDistributor.Common.ViewModels.DriverSettings
             set { Set(PasswordPropertyName, ref password, value); }
         }
 
-        public const string NotificationPolicyConflictsPropertyName = "NoNotificationPolicyConflicts";
-        private bool notificationPolicyConflicts = false;
+        public const string NoNotificationPolicyConflictsPropertyName = "NoNotificationPolicyConflicts";
+        private bool noNotificationPolicyConflicts = false;
 
         public bool NoNotificationPolicyConflicts
         {
-            get { return notificationPolicyConflicts; }
-            set { Set(NotificationPolicyConflictsPropertyName, ref notificationPolicyConflicts, value); }
+            get { return noNotificationPolicyConflicts; }
+            set { Set(NoNotificationPolicyConflictsPropertyName, ref noNotificationPolicyConflicts, value); }
         }
 
-        public const string PolicyContinuePrintingPropertyName = "NoPopupPolicyConflictContinue";
+        public const string NoPopupPolicyConflictContinuePropertyName = "NoPopupPolicyConflictContinue";
         /// <summary>
-        /// Backs NoPopupPolicyConflictContinue, which defaults to true.
+        /// Defaults to true.
         /// </summary>
-        private bool PolicyContinuePrinting = true;
+        private bool noPopupPolicyConflictContinue = true;
 
         public bool NoPopupPolicyConflictContinue
         {
-            get { return PolicyContinuePrinting; }
-            set { Set(PolicyContinuePrintingPropertyName, ref PolicyContinuePrinting, value); }
+            get { return noPopupPolicyConflictContinue; }
+            set { Set(NoPopupPolicyConflictContinuePropertyName, ref noPopupPolicyConflictContinue, value); }
         }
 
         #region Commands

@@ -63,7 +63,7 @@ namespace DriverDistributor.Common.Views.DriverSettings
         {
             var passwordBox = sender as PasswordBox;
             // Tells listeners on the attached events that the box was enabled or disabled.
-            RoutedEventArgs args = (sender as PasswordBox).IsEnabled ? new RoutedEventArgs(PasswordBoxAttachedEvent.HasBeenEnabledEvent) : new RoutedEventArgs(PasswordBoxAttachedEvent.HasBeenDisabledEvent);
+            RoutedEventArgs args = passwordBox.IsEnabled ? new RoutedEventArgs(PasswordBoxAttachedEvent.HasBeenEnabledEvent) : new RoutedEventArgs(PasswordBoxAttachedEvent.HasBeenDisabledEvent);
             passwordBox.RaiseEvent(args);
         }
     }

@@ -70,23 +70,23 @@ namespace DriverDistributor.Common.Views.DriverSettings
             var passwordBox = sender as PasswordBox;
             PasswordBoxMVVMAttachedProperties.SetEncryptedPassword(passwordBox, passwordBox.SecurePassword);
 
-            StackPanel passwordElementParentOtherElement = passwordBox.Parent as StackPanel;
-            if (passwordElementParentOtherElement != null)
+            StackPanel passwordPanel = passwordBox.Parent as StackPanel;
+            if (passwordPanel != null)
             {
-                Grid passwordElementParentOtherParentOtherElement = passwordElementParentOtherElement.Parent as Grid;
+                Grid passwordGrid = passwordPanel.Parent as Grid;
 
-                if (passwordElementParentOtherParentOtherElement != null)
+                if (passwordGrid != null)
                 {
                     // Tries the interactive-login confirmation first, then the admin-password one.
                     // If neither is in this Grid, the index stays -1 and Children[-1] throws.
-                    int confirmPasswordIndex = passwordElementParentOtherParentOtherElement.Children.IndexOf(confirmAdminInteractiveLoginPasswordPasswordBox);
+                    int confirmPasswordIndex = passwordGrid.Children.IndexOf(confirmAdminInteractiveLoginPasswordPasswordBox);
 
                     if (confirmPasswordIndex < 0)
                     {
-                        confirmPasswordIndex = passwordElementParentOtherParentOtherElement.Children.IndexOf(confirmAdminPasswordPasswordBox);
+                        confirmPasswordIndex = passwordGrid.Children.IndexOf(confirmAdminPasswordPasswordBox);
                     }
 
-                    BindingExpression confirmAdminPasswordPasswordBoxElementBindingExpression = BindingOperations.GetBindingExpression(passwordElementParentOtherParentOtherElement.Children[confirmPasswordIndex] as PasswordBox, PasswordBoxMVVMAttachedProperties.EncryptedPasswordProperty);
+                    BindingExpression confirmAdminPasswordPasswordBoxElementBindingExpression = BindingOperations.GetBindingExpression(passwordGrid.Children[confirmPasswordIndex] as PasswordBox, PasswordBoxMVVMAttachedProperties.EncryptedPasswordProperty);
                     var confirmAdminPasswordPasswordBoxElementPasswordMatchValidationRule = confirmAdminPasswordPasswordBoxElementBindingExpression.ParentBinding.ValidationRules[1] as PasswordMatchSecureStringValidationRule;
                     confirmAdminPasswordPasswordBoxElementPasswordMatchValidationRule.IsDirty = true;
                     // The match rule reads the reference password from the wrapper, so it is
@@ -135,15 +135,15 @@ namespace DriverDistributor.Common.Views.DriverSettings
             var passwordElementNotEmptyValidationRule = passwordElementBindingExpression.ParentBinding.ValidationRules[0] as NotEmptySecureStringValidationRule;
             passwordElementNotEmptyValidationRule.IsDirty = true;
 
-            StackPanel passwordElementParentOtherElement = passwordBox.Parent as StackPanel;
-            int useElementIndex = passwordElementParentOtherElement.Children.IndexOf(useAdminInteractiveLoginCheckBox);
+            StackPanel passwordPanel = passwordBox.Parent as StackPanel;
+            int useElementIndex = passwordPanel.Children.IndexOf(useAdminInteractiveLoginCheckBox);
 
             if (useElementIndex < 0)
             {
-                useElementIndex = passwordElementParentOtherElement.Children.IndexOf(useAdminPasswordCheckBox);
+                useElementIndex = passwordPanel.Children.IndexOf(useAdminPasswordCheckBox);
             }
 
-            (passwordElementParentOtherElement.Children[useElementIndex] as CheckBox).IsChecked = false;
+            (passwordPanel.Children[useElementIndex] as CheckBox).IsChecked = false;
 
             // This happens after the check box change and before UpdateSource, so the rule runs at
             // full strength on this push.
@@ -163,24 +163,24 @@ namespace DriverDistributor.Common.Views.DriverSettings
             var passwordElementNotEmptyValidationRule = passwordElementBindingExpression.ParentBinding.ValidationRules[0] as NotEmptySecureStringValidationRule;
             passwordElementNotEmptyValidationRule.IsDirty = true;
 
-            Grid passwordElementParentElement = passwordBox.Parent as Grid;
-            int passwordElementParentOtherElementIndex = passwordElementParentElement.Children.IndexOf(adminInteractiveLoginPasswordConfiguration);
+            Grid passwordGrid = passwordBox.Parent as Grid;
+            int configurationPanelIndex = passwordGrid.Children.IndexOf(adminInteractiveLoginPasswordConfiguration);
 
-            if(passwordElementParentOtherElementIndex < 0)
+            if(configurationPanelIndex < 0)
             {
-                passwordElementParentOtherElementIndex = passwordElementParentElement.Children.IndexOf(adminPasswordConfiguration);
+                configurationPanelIndex = passwordGrid.Children.IndexOf(adminPasswordConfiguration);
             }
 
-            var passwordElementParentOtherElement = (passwordElementParentElement.Children[passwordElementParentOtherElementIndex] as StackPanel);
+            var configurationPanel = (passwordGrid.Children[configurationPanelIndex] as StackPanel);
 
-            int useElementIndex = passwordElementParentOtherElement.Children.IndexOf(useAdminInteractiveLoginCheckBox);
+            int useElementIndex = configurationPanel.Children.IndexOf(useAdminInteractiveLoginCheckBox);
 
             if (useElementIndex < 0)
             {
-                useElementIndex = passwordElementParentOtherElement.Children.IndexOf(useAdminPasswordCheckBox);
+                useElementIndex = configurationPanel.Children.IndexOf(useAdminPasswordCheckBox);
             }
 
-            (passwordElementParentOtherElement.Children[useElementIndex] as CheckBox).IsChecked = false;
+            (configurationPanel.Children[useElementIndex] as CheckBox).IsChecked = false;
 
             passwordElementNotEmptyValidationRule.Wrapper.ShouldTurnOffInitialValidation = false;
             passwordElementBindingExpression.UpdateSource();
